@@ -1,0 +1,12 @@
+namespace XEL
+{
+    /// <summary>
+    /// Weight and slant of text.
+    /// </summary>
+    public enum FontStyle
+    {
+        Regular,
+        Bold,
+        Italic,
+    }
+}

@@ -1,0 +1,20 @@
+using Microsoft.Xna.Framework;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using System.Windows.Forms.VisualStyles;
+using XEL.Graphics;
+using System.Drawing.Design;
+using Microsoft.Xna.Framework.Graphics;
+using System.Dynamic;
+
+namespace XEL.GUI
+{
+    /// <summary>
+    /// Turns a single-axis value into an offset, measured against the container's length on that
+    /// axis.
+    /// </summary>
+    public interface IScalarHostOne
+    {
+        IScalarHostOne ToOffsetI(float containerAxis);
+    }
+}

@@ -1,0 +1,19 @@
+using Microsoft.Xna.Framework;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using System.Windows.Forms.VisualStyles;
+using XEL.Graphics;
+using System.Drawing.Design;
+using Microsoft.Xna.Framework.Graphics;
+using System.Dynamic;
+
+namespace XEL.GUI
+{
+    /// <summary>
+    /// Two-axis form of IScalarHostOne, using the container's width and height.
+    /// </summary>
+    public interface IScalarHostTwo
+    {
+        IScalarHostTwo ToOffsetI(float containerAxisX, float containerAxisY);
+    }
+}

@@ -1,0 +1,12 @@
+using XEL.GUI.Controls;
+
+namespace XEL.IO
+{
+	public class FileManager
+	{
+		public FileManager()
+		{
+			
+		}
+	}
+}
