@@ -1,6 +1,5 @@
 using XEL.Input;
 using XEL.GUI.Controls;
-using XEL.MainFramework;
 using XEL.GUI.Layers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using XEL.GUI.Animations;
 using XEL.GUI.Layers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,4 +1,3 @@
-using XEL.GUI.Animations;
 using XEL.Input;
 using Microsoft.Xna.Framework;
 

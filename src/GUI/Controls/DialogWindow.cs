@@ -265,7 +265,7 @@ namespace XEL.GUI.Controls
       ButtonArea.Add(button);
       // Width is the measured text plus 28 units of padding. It is measured after the button is
       // added, so the cascaded font is available.
-      button.Style.Width = (Scalar)(GUI.Layers.TextLayer.Measure(button.CascadedStyle.Text.SFont, text, false, 100f, 1f).X + 28f);
+      button.Style.Width = (Scalar)(XEL.GUI.Layers.TextLayer.Measure(button.CascadedStyle.Text.SFont, text, false, 100f, 1f).X + 28f);
       button.Style.Height = (Scalar)30;
       // Clicking sets Response to the button's text (which ResponseBool relies on) and then closes
       // the dialog.

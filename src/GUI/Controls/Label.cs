@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Xel;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;

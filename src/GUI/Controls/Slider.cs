@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 
-using Xel;
-using Xel.Input;
 
 namespace XEL.GUI.Controls
 {
@@ -158,7 +156,7 @@ namespace XEL.GUI.Controls
             ScalarRectangle dragBox = Grip.Style.DragBox;
             // The mouse X is shifted by half the grip width so the grip's centre jumps to the
             // click point.
-            percentX = SliderX.ValueByGripLocBase(dragBox.Width, Grip.Style.DragBox.X, ((Scalar)Mouse.Current.X - Grip.RenderStyle.Width / 2f), 0);
+            percentX = SliderX.ValueByGripLocBase(dragBox.Width, Grip.Style.DragBox.X, ((Scalar)Xel.Input.Mouse.Current.X - Grip.RenderStyle.Width / 2f), 0);
             NormalizedValue = percentX;
             Events.Invoke(EVENT_SLIDER_JUMP, this);
         }
@@ -253,7 +251,7 @@ namespace XEL.GUI.Controls
             ScalarRectangle dragBox = Grip.Style.DragBox;
             // The mouse Y is shifted by half the grip height so the grip's centre jumps to the
             // click point.
-            percentY = SliderY.ValueByGripLocBase(dragBox.Height, Grip.Style.DragBox.Y, ((Scalar)Mouse.Current.Y - Grip.RenderStyle.Height / 2f), 0f);
+            percentY = SliderY.ValueByGripLocBase(dragBox.Height, Grip.Style.DragBox.Y, ((Scalar)Xel.Input.Mouse.Current.Y - Grip.RenderStyle.Height / 2f), 0f);
             NormalizedValue = percentY;
             Events.Invoke(EVENT_SLIDER_JUMP, this);
         }

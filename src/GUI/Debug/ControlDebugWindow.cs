@@ -98,7 +98,7 @@ namespace XEL.GUI.Debug
 
 			searchResults.Style.Location = searchLabel.Style.Rectangle.BottomLeft;
 			searchResults.Style.Y += 10;
-			searchResults.Style.Size = Scalar2._100;
+			searchResults.Style.Size = Scalar._100;
 			// Subtracts the 30 box height plus the 10 gap so the list ends at the panel's bottom.
 			searchResults.Style.Height -= searchBox.Style.Height + 10;
 
@@ -296,7 +296,7 @@ namespace XEL.GUI.Debug
 						string selector = results[i].GetIndividualSelector().ToString();
 						Control choice = list.AddItem(selector);
 
-						choice.Style.Set<Control>("control", results[i]);
+						choice.Style.Set("control", results[i]);
 						choice.Style.TextWrap = true;
 						// Item height is the wrapped text height at the list's width plus 5, so
 						// long selectors get enough rows.

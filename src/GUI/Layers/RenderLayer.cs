@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Selsara.Core;
 
 namespace XEL.GUI.Layers
 {
