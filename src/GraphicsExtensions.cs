@@ -43,9 +43,9 @@ namespace XEL {
         /// <param name="clearColor">The color the screen will be cleared before you draw.</param>
         /// <returns>The RenderTarget.</returns>
         public static RenderTarget2D BeginRenderTarget(this GraphicsDevice device, int width, int height, Color clearColor) {
-            // Shared defaults: no mipmap, the preferred surface format, 24-bit depth, 4x
+            // Shared defaults: no mipmap, the preferred surface format, 24-bit depth, the device's
             // multisampling and no preservation.
-            return BeginRenderTarget(device, width, height, clearColor, false, GraphicsManager.PreferredSurfaceFormat, DepthFormat.Depth24, 4, false);
+            return BeginRenderTarget(device, width, height, clearColor, false, GraphicsManager.PreferredSurfaceFormat, DepthFormat.Depth24, device.PresentationParameters.MultiSampleCount, false);
         }
 
         /// <summary>
@@ -170,9 +170,9 @@ namespace XEL {
             // This branch runs both for a null target and for one that was just disposed above, so
             // the caller always receives a live target.
             if (target == null || target.IsDisposed) {
-                // The new target is created with the defaults: no mipmap, 24-bit depth and 4x
-                // multisampling. With preserve true, its contents survive between frames.
-                target = device.BeginRenderTarget(width, height, clearColor, false, GraphicsManager.PreferredSurfaceFormat, DepthFormat.Depth24, 4, preserve);
+                // The new target is created with the defaults: no mipmap, 24-bit depth and the
+                // device's multisampling. With preserve true, its contents survive between frames.
+                target = device.BeginRenderTarget(width, height, clearColor, false, GraphicsManager.PreferredSurfaceFormat, DepthFormat.Depth24, device.PresentationParameters.MultiSampleCount, preserve);
             }
             else {
                 // A reused target is cleared to clearColor, so nothing from an earlier draw shows
