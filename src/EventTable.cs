@@ -140,12 +140,9 @@ namespace XEL
         public void Add(string name, Delegate del)
         {
             Delegate handlers = Get(name);
-            // A name that exists with a null entry, as left by Create, goes to the else branch,
-            // where Dictionary.Add throws ArgumentException because the key is already present.
-            if (handlers != null)
-                eventTable[name] = Delegate.Combine(handlers, del);
-            else
-                eventTable.Add(name, del);
+            // A name that exists with a null entry, as left by Create or Remove, is combined the
+            // same way: Delegate.Combine of null and del gives del.
+            eventTable[name] = Delegate.Combine(handlers, del);
         }
 
         /// <summary>

@@ -93,8 +93,7 @@ namespace XEL.Graphics
         }
 
         /// <summary>
-        /// For Content, a name not yet in the sprite cache is loaded but not stored, and null is
-        /// returned. The next Texture read tries again.
+        /// For Content, a name not yet in the sprite cache is loaded and stored there.
         /// </summary>
         public Texture2D GetTexture()
         {
@@ -103,10 +102,9 @@ namespace XEL.Graphics
                 case AssetOrigin.Content:
                     if (!String.IsNullOrEmpty(AssetName))
                     {
-                        if (Xel.Assets.Sprites.ContainsKey(AssetName))
-                            return Xel.Assets.Sprites[AssetName];
-                        else
-                            Xel.Assets.Load<Texture2D>(AssetName);
+                        if (!Xel.Assets.Sprites.ContainsKey(AssetName))
+                            Xel.Assets.Sprites[AssetName] = Xel.Assets.Load<Texture2D>(AssetName);
+                        return Xel.Assets.Sprites[AssetName];
                     }
                     return null;
                 case AssetOrigin.BlankPixel:

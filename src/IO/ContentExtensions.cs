@@ -83,7 +83,7 @@ namespace XEL.IO
         /// <returns>A list of all the files that are now in memory that are of type T</returns>
         public static Dictionary<string, T> LoadAllRelPath<T>(this ContentManager content, string contentFolder)
         {
-            DirectoryInfo dir = new DirectoryInfo(content.RootDirectory + "\\" + contentFolder);
+            DirectoryInfo dir = new DirectoryInfo(Path.Combine(content.RootDirectory, contentFolder));
             if (!dir.Exists)
                 throw new DirectoryNotFoundException();
 

@@ -24,6 +24,9 @@ namespace XEL.Input
     public GamePadManager(PlayerIndex idx)
     {
       Index = idx;
+      // Both states start from the same snapshot, as in KeyManager, so nothing reads as changed on
+      // the first frame.
+      Previous = Current = GamePadInput.Get(Index);
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
 
 namespace XEL.Input
 {
@@ -21,11 +22,10 @@ namespace XEL.Input
     {
       get
       {
-        // Detection runs once; after the first read the cached result is returned and is always
-        // false here.
+        // Detection runs once; after the first read the cached result is returned.
         if (!_detectedTouchAvailable)
         {
-          _touchAvailable = false;
+          _touchAvailable = TouchPanel.GetCapabilities().IsConnected;
           _detectedTouchAvailable = true;
         }
         return _touchAvailable;
@@ -40,11 +40,17 @@ namespace XEL.Input
     }
     
     /// <summary>
-    /// Returns null, so MouseInput.Get yields null whenever IsTouchEnabled is set.
+    /// The first touch reads as the mouse with the left button down; with no touch the last
+    /// position stays, with the button up.
     /// </summary>
     public static MouseInput Get()
     {
-      return null;
+      TouchCollection touches = TouchPanel.GetState();
+      if (touches.Count > 0)
+        LastTouchState = new MouseInput((int)touches[0].Position.X, (int)touches[0].Position.Y, 0, true, false, false, false, false);
+      else
+        LastTouchState = new MouseInput(LastTouchState.X, LastTouchState.Y, 0, false, false, false, false, false);
+      return LastTouchState;
     }
   }
 }

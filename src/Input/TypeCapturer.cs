@@ -116,7 +116,7 @@ namespace XEL.Input
 
 			// Caps lock inverts shift for every key, not only letters. With caps lock on and shift
 			// held, the lowercase map is used.
-			if (Console.CapsLock)
+			if (Keyboard.GetState().CapsLock)
 				shift = !shift;
 
 			//Put these through because they require specific chars.

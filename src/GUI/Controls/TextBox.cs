@@ -253,6 +253,7 @@ namespace XEL.GUI.Controls
 
         public TextBox()
         {
+            Focusable = true;
             Events.OnKeyPress += TypingTrigger;
             // Losing focus sends the cursor home and clears any selection.
             Events.OnUnFocus += ctrl =>
