@@ -45,6 +45,9 @@ namespace XEL.Example
             foreach (var item in new[] { "Red", "Green", "Blue" })
                 menu.AddItem(item);
             var list = Place(screen, new ListView(), 260, 20, 200, 150);
+            list.Style.OverflowY = OverflowMode.Scroll;
+            list.Style.SelectionMode = SelectionMode.Single;
+            list.SetItemHeight(24);
             for (int i = 1; i <= 20; i++)
                 list.AddItem("Item " + i);
             var window = Place(screen, new Window { Title = "A window" }, 500, 20, 260, 240);

@@ -312,7 +312,7 @@ namespace XEL.GUI
                 ScalarRectangle parentClipRect;
                 // Only a parent whose overflow is not Visible narrows the clip. Otherwise the clip
                 // starts from the full screen.
-                if (Parent != null && !Parent.Style.Overflow.OrEquals(OverflowMode.Visible))
+                if (Parent != null && !Parent.RenderStyle.Overflow.OrEquals(OverflowMode.Visible))
                     parentClipRect = Parent.ClipRectangle;
                 else parentClipRect = new ScalarRectangle(0, 0, Xel.Graphics.ScreenWidth, Xel.Graphics.ScreenHeight);
 
@@ -813,9 +813,7 @@ namespace XEL.GUI
             GUI.Performance.monitors["CascadedCopyToRenderStyle"].Start();
             if (_renderStyle == null)
             {
-                // The first build copies the whole cascade and forces a repaint.
-                _renderStyle = new Style(CascadedStyle);
-                _renderStyle.Changed = true;
+                // The first build forces a repaint.
                 NeedsRepaint = true;
             }
             else
@@ -828,10 +826,11 @@ namespace XEL.GUI
                         NeedsRepaint = true;
                         break;
                     }
-
-                CascadedStyle.ApplyChangesTo(_renderStyle);
-                _cascadedStyle.ClearChanges();
             }
+            // The render style is rebuilt from the whole cascade, so removed rules drop out and
+            // relative values are resolved again from their cascaded form.
+            _renderStyle = new Style(CascadedStyle);
+            _renderStyle.Changed = true;
             // The rectangle is always copied back from the cascade. Layout then adds the parent
             // offset to it, which keeps the offset from piling up across frames.
             _renderStyle.Rectangle = _cascadedStyle.Rectangle;
@@ -946,7 +945,7 @@ namespace XEL.GUI
                             // Frame children, such as scrollbars, are sized against the parent's
                             // border box. Other children use the padding box, and top-level
                             // controls use the screen.
-                            if (RenderStyle.IsFrameChild)
+                            if (_renderStyle.IsFrameChild)
                                 containerSize = Parent.RenderStyle.BorderBox.Size;
                             else
                                 containerSize = Parent.RenderStyle.PaddingBox.Size;
@@ -973,7 +972,7 @@ namespace XEL.GUI
                         newLoc.X += (float)Parent.RenderStyle.BorderLeft.Width.ToFloat();
                         newLoc.Y += (float)Parent.RenderStyle.BorderTop.Width.ToFloat();
 
-                        if (!RenderStyle.IsFrameChild)
+                        if (!_renderStyle.IsFrameChild)
                         {
                             newLoc.X += (float)Parent.RenderStyle.PaddingLeft.ToFloat();
                             newLoc.Y += (float)Parent.RenderStyle.PaddingTop.ToFloat();

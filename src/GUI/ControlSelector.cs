@@ -145,7 +145,8 @@ namespace XEL.GUI
     {
       if (this.Group == null)
         return true;
-      return CheckWildString(this.Group, c.Group);
+      // Each of the control's space-separated groups is tried on its own.
+      return c.Groups.Any(g => CheckWildString(this.Group, g));
     }
     public bool MatchesType(Control c)
     {
@@ -201,14 +202,15 @@ namespace XEL.GUI
       if (criteria.Equals(check, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase))
         return true;
         
-      // Each literal piece must appear in order; e.g. "ab%cd" splits into "ab" and "cd", and
-      // "xabycd" matches.
+      // Each literal piece must appear in order, the first at the start and the last at the end;
+      // e.g. "ab%cd" splits into "ab" and "cd", and "abycd" matches but "xabycd" does not.
       string[]   criteriaParts = criteria.Split(new[]{wildcard});
       
       for (int i = 0; i < criteriaParts.Length; i++)
       {
-        int index = check.IndexOf(criteriaParts[i], caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
-        if (index == -1)
+        StringComparison comparison = caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+        int index = (i == criteriaParts.Length - 1) ? check.LastIndexOf(criteriaParts[i], comparison) : check.IndexOf(criteriaParts[i], comparison);
+        if (index == -1 || (i == 0 && index != 0))
           return false;
           
         // Strip away what we used on certainty of the

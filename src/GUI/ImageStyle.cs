@@ -15,6 +15,10 @@ namespace XEL.GUI
         public Scalar2 Position;
         public Scalar2 Size;
         public IColor Color;
+        /// <summary>
+        /// Rotation in degrees about the image's centre.
+        /// </summary>
+        public float Angle;
         
         public ImageStyle(Texture2D tex, Scalar2 pos, Scalar2 size) : this(tex, pos, size, HSL.White)
         {

@@ -213,9 +213,9 @@ namespace XEL.GUI
           
           continue;
         }
-        // '%' counts only as the last character, so the text before it is the percent and any
-        // offset must come first, e.g. "10+50%" parses as offset 10 and 50%.
-        if (c == '%' && i == raw.Length - 1)
+        // The text before '%' is the percent; the offset may come before or after it, e.g.
+        // "10+50%" and "50%+10" both parse as offset 10 and 50%.
+        if (c == '%')
         {
           try
           {

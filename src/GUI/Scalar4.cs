@@ -7,7 +7,7 @@ namespace XEL.GUI
     /// Four edges, each a Scalar holding an Offset and a Percent; the vertical edges resolve
     /// against the container height and the horizontal edges against its width.
     /// </summary>
-    public struct Scalar4
+    public struct Scalar4 : IScalarHostTwo
     {
         public static readonly Scalar4 Zero = new Scalar4();
 
@@ -58,6 +58,11 @@ namespace XEL.GUI
         public Scalar4 ToOffset(float containerWidth, float containerHeight)
         {
             return new Scalar4(Top.Offset + Top.Percent * containerHeight, Bottom.Offset + Bottom.Percent * containerHeight, Left.Offset + Left.Percent * containerWidth, Right.Offset + Right.Percent * containerWidth);
+        }
+
+        public IScalarHostTwo ToOffsetI(float containerAxisX, float containerAxisY)
+        {
+            return ToOffset(containerAxisX, containerAxisY);
         }
 
         public static implicit operator Vector4(Scalar4 pureOffsetRect)

@@ -1902,26 +1902,23 @@ namespace XEL.GUI
 
         protected void ApplyChange(string name, Style target)
         {
-            if (HasRule(name))
+            // A name beginning with "!" stands for a recorded removal, and is replayed as a
+            // removal on the target.
+            if (name[0] == '!')// Check removal symbol.
             {
-                // A name beginning with "!" stands for a recorded removal, and is replayed as a
-                // removal on the target.
-                if (name[0] == '!')// Check removal symbol.
-                {
-                    target.RemoveRule(name.Substring(1));
-                }
-                else
-                {
-                    object value = Rules[name];
+                target.RemoveRule(name.Substring(1));
+            }
+            else if (HasRule(name))
+            {
+                object value = Rules[name];
 
-                    // Again, we need to clone the value.
-                    if (value != null)
-                        value = ReflectionHelp.Rebox(value.GetType(), value);
+                // Again, we need to clone the value.
+                if (value != null)
+                    value = ReflectionHelp.Rebox(value.GetType(), value);
 
-                    // Set on the target flags, chains and reorders there, so the target's change
-                    // list and derived values follow.
-                    target.Set(name, value);
-                }
+                // Set on the target flags, chains and reorders there, so the target's change
+                // list and derived values follow.
+                target.Set(name, value);
             }
         }
 

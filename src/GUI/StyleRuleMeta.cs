@@ -97,7 +97,7 @@ namespace XEL.GUI
         public static Theme Get()
         {
             return new Theme(
-                new StyleDefinition(new Style { ForeColorSize = Scalar._100, BackColorSize = Scalar._100, BackGradientSize = Scalar._100, TextScale = 1}, ""),
+                new StyleDefinition(new Style { ForeColorSize = Scalar._100, BackColorSize = Scalar._100, BackGradientSize = Scalar._100, ForeGradientSize = Scalar._100, BackImageSize = Scalar._100, ForeImageSize = Scalar._100, BackImageColor = HSL.White, ForeImageColor = HSL.White, TextScale = 1}, ""),
                 new StyleDefinition(new Style { Overflow = OverflowMode.Visible }, "$ScrollBarY", "$SliderY", "$ScrollBarX","$SliderX"),
                 new StyleDefinition(new Style { X = Scalar._100 - 28, Y = 0, Width = 28, Height = Scalar._100 }, "$ScrollBarY"),
                 new StyleDefinition(new Style { X = 0, Y = Scalar._100 - 28, Width = Scalar._100, Height = 28 }, "$ScrollBarX"),

@@ -44,9 +44,11 @@ namespace XEL.GUI.Layers
         // alignment offset is then added to the rect origin.
         Vector2 dOffset = LayerDrawingHelp.GetAlignment(this.Image.Position, size, rect);
         
+        // Drawn about the image's centre, so the angle turns it in place.
         Xel.Graphics.SpriteBatch.Draw(texture,
-                                      new Rectangle(rect.X + (int)dOffset.X, rect.Y + (int)dOffset.Y, (int)size.X, (int)size.Y),
-                                      this.Image.Color.ToXNA());
+                                      new Rectangle(rect.X + (int)(dOffset.X + size.X / 2), rect.Y + (int)(dOffset.Y + size.Y / 2), (int)size.X, (int)size.Y),
+                                      null, this.Image.Color.ToXNA(), MathExtensions.ToRadians(this.Image.Angle),
+                                      new Vector2(texture.Width / 2f, texture.Height / 2f), SpriteEffects.None, 0f);
       }
     }
   }
