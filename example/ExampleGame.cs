@@ -22,7 +22,9 @@ namespace XEL.Example
                 new StyleDefinition(new Style { TextColor = HSL.White, FontSize = 12 }, ""),
                 new StyleDefinition(new Style { BackColor = HSL.Gray25, Padding = 4 }, "$Button", "$DropDownMenu", "$TextBox", "$ListView", "$Window", "$ProgressBarX"),
                 new StyleDefinition(new Style { BackColor = HSL.Azure }, "$Button:Hover", "$CheckBox:Checked", "$ListItem:Select", "$Grip", ".window-title"),
-                new StyleDefinition(new Style { BackColor = HSL.Gray50 }, "$CheckBox", ".slider-track"));
+                new StyleDefinition(new Style { BackColor = HSL.Gray50 }, "$CheckBox", ".slider-track"),
+                new StyleDefinition(new Style { Height = 24 }, ".window-title"),
+                new StyleDefinition(new Style { X = Scalar._100 - 22, Y = 2, Width = 20, Height = 20, BackColor = HSL.Red }, "#window-exit"));
             Xel.GUI.Screen = BuildScreen();
         }
 

@@ -1533,6 +1533,29 @@ namespace XEL.GUI
                             Events.Invoke("MouseRightUp", this);
                         }
 
+                        //Mouse middle down.
+                        if (mouse.WasPressed(MouseButtons.Middle))
+                        {
+                            Events.Invoke("MouseMiddleDown", this);
+                        }
+
+                        //While middle down.
+                        if (mouse.Current.Middle == true)
+                        {
+                            Events.Invoke("WhileMouseMiddleDown", this);
+                        }
+                        //Mouse middle up.
+                        else if (mouse.WasReleased(MouseButtons.Middle))
+                        {
+                            //Double click
+                            if (AcceptsDoubleClick && mouse.DoubleClicked(MouseButtons.Middle) && IsMouseInside(mouse.lastMiddleClick.Point))
+                                Events.Invoke("DoubleMiddleClick", this);
+                            else
+                                Events.Invoke("MouseMiddleClick", this);
+
+                            Events.Invoke("MouseMiddleUp", this);
+                        }
+
                         //Mouse left down.
                         if (mouse.WasPressed(MouseButtons.Left))
                         {

@@ -133,7 +133,7 @@ namespace XEL.GUI {
         /// <summary>
         /// Calls when a control is being selected
         /// </summary>
-        public event ControlEventHandler OnSelect { add { Add(SELECT_ITEM, value); } remove { Remove(SELECT_ITEM, value); } }
+        public event ControlEventHandler OnSelect { add { Add(SELECT, value); } remove { Remove(SELECT, value); } }
         /// <summary>
         /// Calls when control is deselecting
         /// </summary>

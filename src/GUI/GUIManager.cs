@@ -154,6 +154,7 @@ namespace XEL.GUI
             // and serves Control.GUI.
             GUIInputListener.gui = this;
             Control.GUI = this;
+            Xel.GUI = this;
 
             StyleMeta.LoadDefault();
             SysTheme = SystemTheme.Get();

@@ -55,6 +55,8 @@ namespace XEL.GUI.Controls
         protected virtual void Create()
         {
             Track = new Control() { Group = TRACK_GROUP };
+            // Clicks pass through the thin track to the slider, which jumps the grip.
+            Track.Style.MouseThrough = true;
             Add(Track);
 
             Grip = new Grip() { Group = GRIP_GROUP };

@@ -63,6 +63,7 @@ namespace XEL.GUI.Controls
     public Window()
     {
       Style.DragMove = true;
+      Draggable = true;
       Focusable = true;
 
       Container = new Panel()
