@@ -20,7 +20,7 @@ namespace XEL.Example
             Xel.GUI = new GUIManager();
             Xel.GUI.Theme = new Theme(
                 new StyleDefinition(new Style { TextColor = HSL.White, FontSize = 12 }, ""),
-                new StyleDefinition(new Style { BackColor = HSL.Gray25, Padding = 4 }, "$Button", "$DropDownMenu", "$TextBox", "$ListView", "$Window", "$ProgressBarX"),
+                new StyleDefinition(new Style { BackColor = HSL.Gray25, Padding = 4 }, "$Button", "$DropDownMenu", "$TextBox", "$ListView", "$Window", "$ControlDebugWindow", "$ProgressBarX"),
                 new StyleDefinition(new Style { BackColor = HSL.Azure }, "$Button:Hover", "$CheckBox:Checked", "$ListItem:Select", "$Grip", ".window-title"),
                 new StyleDefinition(new Style { BackColor = HSL.Gray50 }, "$CheckBox", ".slider-track"),
                 new StyleDefinition(new Style { Height = 24 }, ".window-title"),

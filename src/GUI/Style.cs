@@ -1493,6 +1493,18 @@ namespace XEL.GUI
         }
 
         /// <summary>
+        /// A box relative to this style's rectangle. Layers keep such bounds, so they stay right
+        /// when the control only moves.
+        /// </summary>
+        Microsoft.Xna.Framework.Rectangle LayerBounds(ScalarRectangle box)
+        {
+            Microsoft.Xna.Framework.Rectangle bounds = (Microsoft.Xna.Framework.Rectangle)box;
+            Microsoft.Xna.Framework.Point origin = ((Microsoft.Xna.Framework.Rectangle)Rectangle).Location;
+            bounds.Offset(-origin.X, -origin.Y);
+            return bounds;
+        }
+
+        /// <summary>
         /// Keeps one layer per drawable rule, matched by type and name. A layer is created the
         /// first time its rule has content, updated each later call, and removed when the rule is
         /// gone or empty. The list is then sorted by draw order: backgrounds 1, images 2,
@@ -1500,7 +1512,7 @@ namespace XEL.GUI
         /// </summary>
         public virtual List<RenderLayer> UpdateRenderLayers(Control owner, List<RenderLayer> layers)
         {
-            if (HasRule(BORDER))
+            if (HasRule(BORDER) || HasRule(BORDER_TOP) || HasRule(BORDER_BOTTOM) || HasRule(BORDER_LEFT) || HasRule(BORDER_RIGHT))
             {
                 Border debordit = Border;
                 BoxLayer bl = layers.FirstOrDefault(rl => rl is BoxLayer && rl.Name == Style.BORDER) as BoxLayer;
@@ -1514,7 +1526,7 @@ namespace XEL.GUI
                 bl.Name = Style.BORDER;
                 // The border takes the full rectangle. The fills take the border box or padding
                 // box, so they sit inside it.
-                bl.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)Rectangle;
+                bl.CurrentBounds = LayerBounds(Rectangle);
                 bl.DrawOrder = 6;
                 bl.Border = debordit;
             }
@@ -1542,10 +1554,10 @@ namespace XEL.GUI
                 }
 
                 tl.Name = Style.TEXT;
-                tl.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)PaddingBox;
-                // Vertical scroll is negated for the offset, so a positive scroll moves the text
-                // up.
-                tl.Offset = new Vector2(Scroll.X, -Scroll.Y);
+                tl.CurrentBounds = LayerBounds(PaddingBox);
+                // Scroll is negated for the offset, so a positive scroll moves the text left and
+                // up, as it moves the children.
+                tl.Offset = new Vector2(-Scroll.X, -Scroll.Y);
                 tl.DrawOrder = 5;
                 tl.Text = newText;
             }
@@ -1577,7 +1589,7 @@ namespace XEL.GUI
                     layers.Add(backCLayer);
                 }
 
-                backCLayer.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)BorderBox;
+                backCLayer.CurrentBounds = LayerBounds(BorderBox);
                 backCLayer.Color = customBackCol;
             }
             else
@@ -1609,7 +1621,7 @@ namespace XEL.GUI
                         layers.Add(foreCLayer);
                     }
 
-                    foreCLayer.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)PaddingBox;
+                    foreCLayer.CurrentBounds = LayerBounds(PaddingBox);
                     foreCLayer.Color = customForeCol;
                 }
             }
@@ -1641,7 +1653,7 @@ namespace XEL.GUI
                         layers.Add(foreGLayer);
                     }
 
-                    foreGLayer.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)PaddingBox;
+                    foreGLayer.CurrentBounds = LayerBounds(PaddingBox);
                     foreGLayer.Gradient = foreGrad;
                 }
                 else
@@ -1681,7 +1693,7 @@ namespace XEL.GUI
                         layers.Add(backGLayer);
                     }
 
-                    backGLayer.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)BorderBox;
+                    backGLayer.CurrentBounds = LayerBounds(BorderBox);
                     backGLayer.Gradient = backGrad;
                 }
                 else
@@ -1722,7 +1734,7 @@ namespace XEL.GUI
                         layers.Add(backILayer);
                     }
 
-                    backILayer.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)BorderBox;
+                    backILayer.CurrentBounds = LayerBounds(BorderBox);
                     backILayer.Image = backImg;
                 }
                 else
@@ -1761,7 +1773,7 @@ namespace XEL.GUI
                         layers.Add(foreILayer);
                     }
 
-                    foreILayer.CurrentBounds = (Microsoft.Xna.Framework.Rectangle)BorderBox;
+                    foreILayer.CurrentBounds = LayerBounds(BorderBox);
                     foreILayer.Image = foreImg;
                 }
                 else

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using XEL.GUI.Debug;
 
 
 namespace XEL.GUI
@@ -52,11 +53,17 @@ namespace XEL.GUI
     /// </summary>
     public Style AssembleFor(Control control)
     {
+      // While the inspector is on, the matched definitions are recorded for the control, with an
+      // empty list when none match.
+      if (StyleAttachments.Active && StyleAttachments.Get(control) == null)
+        StyleAttachments.Set(control, new List<StyleDefinition>());
       var outp = new Style();
       for (int i = 0; i < Entries.Count; i++)
       {
         if (Entries[i].Matches(control))
         {
+          if (StyleAttachments.Active)
+            StyleAttachments.Add(control, Entries[i]);
           Entries[i].Style.ApplyTo(outp);
         }
       }

@@ -103,7 +103,7 @@ namespace XEL.GUI.Controls
             // them every frame.
             if (ViewLayer.CurrentBounds.Size() != RenderStyle.Size.ToVector2())
             {
-                ViewLayer.CurrentBounds = RenderStyle.Rectangle.ToRectangle();
+                ViewLayer.CurrentBounds = new Rectangle(Point.Zero, RenderStyle.Rectangle.ToRectangle().Size);
             }
         }
     }

@@ -26,6 +26,11 @@ namespace XEL.GUI.Debug
 			Style.Width = 700;
 			Style.Height = 500;
 
+			// Attachments are recorded only while Active, so the screen's controls attach again.
+			StyleAttachments.Active = true;
+			if (GUI.Screen != null)
+				GUI.Screen.FlagNeedsAttachmentOnAllBelow();
+
 			// Create runs after Width and Height are set so the child panels size against the
 			// window.
 			Create();
@@ -128,7 +133,7 @@ namespace XEL.GUI.Debug
 				activeLbl.Style.Location = Scalar2.Zero;
 				activeLbl.Style.Width = Scalar._100;
 				activeLbl.Style.Height = 70;
-				activeLbl.Style.Text = (string)ActiveControl.GetFullSelector().ToString();
+				activeLbl.Style.TextValue = (string)ActiveControl.GetFullSelector().ToString();
 				activeLbl.Style.TextWrap = true;
 
 				pnl.Add(activeLbl);
@@ -149,8 +154,6 @@ namespace XEL.GUI.Debug
 
 				List<StyleDefinition> attachments = StyleAttachments.Get(ActiveControl);
 				
-				// StyleAttachments.Get returns null for a control with no entry, so
-				// attachments.Count then throws.
 				for (int i = 0; i < attachments.Count; i++)
 				{
 					Panel wholePnl = new Panel() { Group = "debug-matched-styles" };

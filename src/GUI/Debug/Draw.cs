@@ -14,8 +14,8 @@ namespace XEL.GUI.Debug
             get { return _all && _paint; }
             set { _paint = value; }
         }
-        private static bool _paint = true;
-        private static bool _all = true;
+        private static bool _paint = false;
+        private static bool _all = false;
         
         /// <summary>
         /// Half-faded red marks regions that repaint.

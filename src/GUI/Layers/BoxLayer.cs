@@ -40,6 +40,15 @@ namespace XEL.GUI.Layers
         }
 
         /// <summary>
+        /// An edge with no colour, as a border set one edge at a time leaves the others, draws
+        /// nothing.
+        /// </summary>
+        static Color EdgeColor(BorderEdge edge)
+        {
+            return edge.Color == null ? Color.Transparent : edge.Color.ToXNA();
+        }
+
+        /// <summary>
         /// Top and bottom span the full width and left and right the full height, so the corners
         /// are drawn twice. The colours on the side edges win.
         /// </summary>
@@ -51,24 +60,24 @@ namespace XEL.GUI.Layers
             // draw top
             Xel.Graphics.SpriteBatch.Draw(Xel.Graphics.BlankPixel, 
                 new Rectangle(bounds.X, bounds.Y, bounds.Width, (int)br.Top.Width), 
-                br.Top.Color.ToXNA());
+                EdgeColor(br.Top));
 
             // bottom
             Xel.Graphics.SpriteBatch.Draw(Xel.Graphics.BlankPixel, 
                 new Rectangle(bounds.X, (int)(bounds.Bottom - br.Bottom.Width), 
                     bounds.Width, (int)br.Bottom.Width), 
-                br.Bottom.Color.ToXNA());
+                EdgeColor(br.Bottom));
 
             // left
             Xel.Graphics.SpriteBatch.Draw(Xel.Graphics.BlankPixel,
                 new Rectangle(bounds.X, bounds.Y, (int)br.Left.Width, bounds.Height), 
-                br.Left.Color.ToXNA());
+                EdgeColor(br.Left));
 
             // right
             Xel.Graphics.SpriteBatch.Draw(Xel.Graphics.BlankPixel,
                 new Rectangle((int)(bounds.Right - br.Right.Width), bounds.Y, 
                     (int)br.Right.Width, bounds.Height), 
-                br.Right.Color.ToXNA());
+                EdgeColor(br.Right));
         }
     }
 }

@@ -60,7 +60,12 @@ namespace XEL.GUI.Layers
 
             // The angle is negated after conversion to radians, so a positive angle turns the
             // opposite way to the raw radian direction.
-            XEL.Graphics.Draw2D.LinearGradient(Gradient.Value, r, -MathExtensions.ToRadians(Gradient.Angle));
+            if (Gradient.Type == XEL.Graphics.GradientType.Radial)
+                XEL.Graphics.Draw2D.RadialGradient(Gradient.Value, r);
+            else if (Gradient.Type == XEL.Graphics.GradientType.Angle)
+                XEL.Graphics.Draw2D.AngleGradient(Gradient.Value, r, -MathExtensions.ToRadians(Gradient.Angle));
+            else
+                XEL.Graphics.Draw2D.LinearGradient(Gradient.Value, r, -MathExtensions.ToRadians(Gradient.Angle));
         }
     }
 }

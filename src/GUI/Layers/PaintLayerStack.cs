@@ -191,11 +191,15 @@ namespace XEL.GUI.Layers
 			DrawLayers(container);
 		}
 
+		/// <summary>
+		/// Each layer draws at its own bounds, which are relative to the control's rectangle.
+		/// </summary>
 		public void DrawLayers(Rectangle rect)
 		{
 			for (int i = 0; i < Layers.Count; i++)
 			{
-				Layers[i].Draw(rect);
+				Rectangle bounds = Layers[i].CurrentBounds;
+				Layers[i].Draw(new Rectangle(rect.X + bounds.X, rect.Y + bounds.Y, bounds.Width, bounds.Height));
 			}
 		}
 

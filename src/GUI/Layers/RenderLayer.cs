@@ -51,8 +51,10 @@ namespace XEL.GUI.Layers
         {
             Name = layer.Name;
 
-            LastBounds = layer.CurrentBounds;
-            CurrentBounds = layer.LastBounds;
+            LastBounds = layer.LastBounds;
+            CurrentBounds = layer.CurrentBounds;
+            Visible = layer.Visible;
+            DrawOrder = layer.DrawOrder;
 
             Mask = layer.Mask;
             MaskSource = layer.MaskSource;

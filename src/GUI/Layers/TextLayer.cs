@@ -221,11 +221,11 @@ namespace XEL.GUI.Layers
                         Vector2 size = spriteFont.MeasureString(words[i]) * scale;
                         // The trailing space is counted in length but left out of this check, so a
                         // word that would fill the line exactly moves to the next line.
-                        if(length + size.X < maxLineWidth) {
+                        // The first word of a row stays on it even when it is too wide, so no row
+                        // starts empty.
+                        if(length + size.X < maxLineWidth || length == 0) {
                             length += size.X + spaceWidth;
                         } else {
-                            // The first word too wide for the line still gets a newline before it,
-                            // which can leave an empty first row.
                             row.Append("\n");
                             length = size.X + spaceWidth;
                         }
