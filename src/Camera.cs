@@ -123,9 +123,8 @@ namespace XEL
     /// <seealso cref="UpdateProjection"/>
     public Matrix Projection
     {
-      // Assigning a projection does not clear ProjectionNeedsUpdate, so a pending rebuild from
-      // earlier property changes will overwrite this matrix on the next read.
-      set { _projection = value; }
+      // Assigning a projection clears ProjectionNeedsUpdate, so the matrix set is the one read.
+      set { _projection = value; ProjectionNeedsUpdate = false; }
       get
       {
         if (ProjectionNeedsUpdate)
@@ -230,7 +229,12 @@ namespace XEL
       SetProjectionPerspectiveFieldOfView(fieldOfView, width, height, near, far);
     }
     /// <summary>Initializes a new instance of camera copying properties of another camera.</summary>
-    public Camera(Camera toCopy) : this(toCopy.Position, toCopy.Target, toCopy.Up, toCopy.FieldOfView, toCopy.Width, toCopy.Height, toCopy.Near, toCopy.Far) { }
+    public Camera(Camera toCopy) : this(toCopy.Position, toCopy.Target, toCopy.Up, toCopy.FieldOfView, toCopy.Width, toCopy.Height, toCopy.Near, toCopy.Far)
+    {
+      ProjectionType = toCopy.ProjectionType;
+      OffCenter = toCopy.OffCenter;
+      UseFieldOfView = toCopy.UseFieldOfView;
+    }
     /// <summary>
     /// Initializes a sample camera using view and projection matrices that uses off-center projection.
     /// </summary>
@@ -334,9 +338,8 @@ namespace XEL
         else
         {
           Rectangle rect = OffCenterRectangle;
-          // Bottom and Top are passed in that order because the rectangle's Top is its smaller y
-          // and Bottom is the larger.
-          _projection = Matrix.CreatePerspectiveOffCenter(rect.Left, rect.Right, rect.Bottom, rect.Top, Near, Far);
+          // The rectangle's Top is its smaller y, which is the bottom of the view, as y points up.
+          _projection = Matrix.CreatePerspectiveOffCenter(rect.Left, rect.Right, rect.Top, rect.Bottom, Near, Far);
           success = true;
         }
       }      
@@ -350,7 +353,7 @@ namespace XEL
         else
         {
           Rectangle rect = OffCenterRectangle;
-          _projection = Matrix.CreateOrthographicOffCenter(rect.Left, rect.Right, rect.Bottom, rect.Top, Near, Far);
+          _projection = Matrix.CreateOrthographicOffCenter(rect.Left, rect.Right, rect.Top, rect.Bottom, Near, Far);
           success = true;
         }
       }

@@ -90,11 +90,14 @@ namespace XEL
     
     public static RGB ToRGB(this Color c)
     {
+      // RGB.ToXNA premultiplies by alpha, so the alpha is divided back out here.
+      float a = ((float)c.A) / 255f;
+      float unmultiply = a > 0 ? 1f / a : 1f;
       return new RGB(
-        ((float)c.R) / 255f,
-        ((float)c.G) / 255f,
-        ((float)c.B) / 255f,
-        ((float)c.A) / 255f);
+        ((float)c.R) / 255f * unmultiply,
+        ((float)c.G) / 255f * unmultiply,
+        ((float)c.B) / 255f * unmultiply,
+        a);
     }
     public static HSL ToHSL(this Color c)
     {
@@ -175,7 +178,7 @@ namespace XEL
       if (C == 0)
         rgbPrime = 0;
       else if (M == R)
-        rgbPrime = ((G - B) / C) % 6;
+        rgbPrime = (((G - B) / C) + 6) % 6;
       else if (M == G)
         rgbPrime = ((B - R) / C) + 2;
       else if (M == B)
@@ -215,8 +218,9 @@ namespace XEL
       {
         return 0;
       }
-      // For C = 0.5 and L = 0.5 this gives 0.5 / (1 - 0) = 0.5.
-      return (C / (1 - Math.Abs(2 * L - 1)));
+      // For C = 0.5 and L = 0.5 this gives 0.5 / (1 - 0) = 0.5. Rounding can take it just past 1,
+      // so it is held at 1.
+      return Math.Min(1f, C / (1 - Math.Abs(2 * L - 1)));
     }
     public static float SaturationHSB(float C, float V)
     {

@@ -129,8 +129,8 @@ namespace XEL
 		/// Floats go through Color's float constructor, which expects 0 to 1 and clamps, so nearly
 		/// every channel saturates at 255.
 		/// </summary>
-		public static Color ColorWithAlpha() { return new Color(Float(255), Float(255), Float(255), Float(255)); }
-		public static Color Color() { return new Color(Float(255), Float(255), Float(255)); }
+		public static Color ColorWithAlpha() { return new Color(Float(), Float(), Float(), Float()); }
+		public static Color Color() { return new Color(Float(), Float(), Float()); }
 		public static Color Color(Color c1, Color c2)
 		{
 			// Ordering the bounds with Min/Max lets the two colours be passed either way round;

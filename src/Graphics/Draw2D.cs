@@ -66,8 +66,8 @@ namespace XEL.Graphics
             var width = vpr.X - vpp.X;
             var height= vpr.Y - vpp.Y;
             // The smaller axis is used so the polygon stays regular when the pixel-to-world scale
-            // differs by axis.
-            var scale = Math.Min(width, height);
+            // differs by axis. Unprojected heights come out negative, so magnitudes are compared.
+            var scale = Math.Min(Math.Abs(width), Math.Abs(height));
             fx.World= Matrix.CreateScale(scale, scale, 1f) 
             * Matrix.CreateRotationZ(angle);
             fx.ApplyDefaultPass();
@@ -141,7 +141,7 @@ namespace XEL.Graphics
             }
             var width = vpr.X - vpp.X;
             var height = vpr.Y - vpp.Y;
-            var scale = Math.Min(width, height);
+            var scale = Math.Min(Math.Abs(width), Math.Abs(height));
             fx.World = Matrix.CreateScale(scale, scale, 1f)
             * Matrix.CreateRotationZ(angle);
 
@@ -206,7 +206,7 @@ namespace XEL.Graphics
             }
             var width = vpr.X - vpp.X;
             var height = vpr.Y - vpp.Y;
-            var scale = Math.Min(width, height);
+            var scale = Math.Min(Math.Abs(width), Math.Abs(height));
             // Scaled by the smaller side, so the rings are circular and reach the short edges at
             // stop position 1.
             fx.World = Matrix.CreateScale(scale, scale, 1f);

@@ -82,11 +82,14 @@ namespace XEL.Graphics
 			// Two stops at the same position divide by zero here.
 			var realPos = (position - Stops[stopInd].Position) / (Stops[stopInd + 1].Position - Stops[stopInd].Position);
 			var color = new C();
+			// The stops are converted to C first, so their components are blended in C's space.
+			IColor from = color is HSL ? (IColor)Stops[stopInd].Value.ToHSL() : Stops[stopInd].Value.ToRGB();
+			IColor to = color is HSL ? (IColor)Stops[stopInd + 1].Value.ToHSL() : Stops[stopInd + 1].Value.ToRGB();
 
-			color.Comp1 = MathHelper.Lerp(Stops[stopInd].Value.Comp1, Stops[stopInd + 1].Value.Comp1, realPos);
-			color.Comp2 = MathHelper.Lerp(Stops[stopInd].Value.Comp2, Stops[stopInd + 1].Value.Comp2, realPos);
-			color.Comp3 = MathHelper.Lerp(Stops[stopInd].Value.Comp3, Stops[stopInd + 1].Value.Comp3, realPos);
-			color.Comp4 = MathHelper.Lerp(Stops[stopInd].Value.Comp4, Stops[stopInd + 1].Value.Comp4, realPos);
+			color.Comp1 = MathHelper.Lerp(from.Comp1, to.Comp1, realPos);
+			color.Comp2 = MathHelper.Lerp(from.Comp2, to.Comp2, realPos);
+			color.Comp3 = MathHelper.Lerp(from.Comp3, to.Comp3, realPos);
+			color.Comp4 = MathHelper.Lerp(from.Comp4, to.Comp4, realPos);
 
 			return color;
 		}

@@ -132,8 +132,9 @@ namespace XEL.Graphics
         {
             TrailSegment point;
             int vIndex = 0;
-            Color startCol = StartColor.ToXNA();
-            Color endCol = EndColor.ToXNA();
+            // The colours are read only for a coloured trail, which is the one that sets them.
+            Color startCol = IsColored ? StartColor.ToXNA() : Color.White;
+            Color endCol = IsColored ? EndColor.ToXNA() : Color.White;
 
             for (int s = 0; s < Segments.Count; s++) {
                 float lerp = (1.0f / Segments.Count) * (s + 1);
@@ -160,6 +161,8 @@ namespace XEL.Graphics
         {
             if (PrimitiveCount < 1) { return; }
             var device = Xel.Graphics.Device;
+            // The ribbon shows from both sides, as every Draw3D shape does.
+            device.RasterizerState = new RasterizerState { CullMode = CullMode.None };
 
             var basicEffect = Xel.Graphics.BasicEffect;
             basicEffect.World = w;
