@@ -20,7 +20,7 @@ namespace XEL.Example
             Xel.GUI = new GUIManager();
             Xel.GUI.Theme = new Theme(
                 new StyleDefinition(new Style { TextColor = HSL.White, FontSize = 12 }, ""),
-                new StyleDefinition(new Style { BackColor = HSL.Gray25, Padding = 4 }, "$Button", "$DropDownMenu", "$TextBox", "$ListView", "$Window", "$ControlDebugWindow", "$ProgressBarX"),
+                new StyleDefinition(new Style { BackColor = HSL.Gray25, Padding = 4 }, "$Button", "$DropDownMenu", "$TextBox", "$ListView", "$Window", "$DialogWindow", "$ControlDebugWindow", "$ProgressBarX"),
                 new StyleDefinition(new Style { BackColor = HSL.Azure }, "$Button:Hover", "$CheckBox:Checked", "$ListItem:Select", "$Grip", ".window-title"),
                 new StyleDefinition(new Style { BackColor = HSL.Gray50 }, "$CheckBox", ".slider-track"),
                 new StyleDefinition(new Style { Height = 24 }, ".window-title"),
@@ -36,7 +36,7 @@ namespace XEL.Example
             button.Events.OnLeftClick += c =>
             {
                 var prompt = DialogWindow.Prompt(screen, "Question", "What is your name?", 400, 200);
-                prompt.Events.OnDialogResponse += d => Message.Text = "Answer: " + prompt.PromptBox.Text;
+                prompt.Events.OnDialogResponse += d => Message.Text = prompt.Response + ": " + prompt.PromptBox.Text;
             };
             Place(screen, new TextBox { Text = "Type here" }, 20, 90, 200, 28);
             Place(screen, new CheckBox { Text = "Check me" }, 20, 130, 120, 24);
