@@ -828,12 +828,11 @@ namespace XEL.GUI
                     }
             }
             // The render style is rebuilt from the whole cascade, so removed rules drop out and
-            // relative values are resolved again from their cascaded form.
+            // relative values are resolved again from their cascaded form. The rectangle comes
+            // from the cascade too; Layout then adds the parent offset to it, which keeps the
+            // offset from piling up across frames.
             _renderStyle = new Style(CascadedStyle);
             _renderStyle.Changed = true;
-            // The rectangle is always copied back from the cascade. Layout then adds the parent
-            // offset to it, which keeps the offset from piling up across frames.
-            _renderStyle.Rectangle = _cascadedStyle.Rectangle;
             _cascadedStyle.ClearChanges();
             GUI.Performance.monitors["CascadedCopyToRenderStyle"].Stop();
 

@@ -198,8 +198,9 @@ namespace XEL.GUI
     }
     public static bool CheckWildCardString(string criteria, string check, char wildcard, bool caseSensitive)
     {
+      StringComparison comparison = caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
       // Fastest filter of the day
-      if (criteria.Equals(check, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase))
+      if (criteria.Equals(check, comparison))
         return true;
         
       // Each literal piece must appear in order, the first at the start and the last at the end;
@@ -208,7 +209,6 @@ namespace XEL.GUI
       
       for (int i = 0; i < criteriaParts.Length; i++)
       {
-        StringComparison comparison = caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
         int index = (i == criteriaParts.Length - 1) ? check.LastIndexOf(criteriaParts[i], comparison) : check.IndexOf(criteriaParts[i], comparison);
         if (index == -1 || (i == 0 && index != 0))
           return false;

@@ -83,8 +83,9 @@ namespace XEL.Graphics
 			var realPos = (position - Stops[stopInd].Position) / (Stops[stopInd + 1].Position - Stops[stopInd].Position);
 			var color = new C();
 			// The stops are converted to C first, so their components are blended in C's space.
-			IColor from = color is HSL ? (IColor)Stops[stopInd].Value.ToHSL() : Stops[stopInd].Value.ToRGB();
-			IColor to = color is HSL ? (IColor)Stops[stopInd + 1].Value.ToHSL() : Stops[stopInd + 1].Value.ToRGB();
+			bool hsl = color is HSL;
+			IColor from = hsl ? Stops[stopInd].Value.ToHSL() : Stops[stopInd].Value.ToRGB();
+			IColor to = hsl ? Stops[stopInd + 1].Value.ToHSL() : Stops[stopInd + 1].Value.ToRGB();
 
 			color.Comp1 = MathHelper.Lerp(from.Comp1, to.Comp1, realPos);
 			color.Comp2 = MathHelper.Lerp(from.Comp2, to.Comp2, realPos);
