@@ -541,6 +541,9 @@ namespace XEL.GUI
         public virtual Control Add(Control c)
         {
             c.Parent = this;
+            // The parent takes part in theme selectors, so the added subtree is re-attached.
+            c.NeedAttachment = true;
+            c.FlagNeedsAttachmentOnAllBelow();
             Children.Add(c);
             return c;
         }

@@ -321,9 +321,9 @@ namespace XEL.GUI {
                 // order they were added. Adding the same handler twice makes it fire twice.
                 eventTable[name] = (ControlEventHandler)Delegate.Combine(eventH, del);
             }else {
-                // This is the first handler for this name, so a new entry is created instead of
-                // combining with nothing.
-                eventTable.Add(name, del);
+                // This is the first handler for this name, so the entry is set instead of
+                // combining with nothing; a name left with a null entry by Create is set the same way.
+                eventTable[name] = del;
             }
         }
         /// <summary>

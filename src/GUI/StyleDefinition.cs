@@ -53,7 +53,7 @@ namespace XEL.GUI
     {
       // This definition's style is combined over the given style, so definitions applied later
       // take precedence.
-      return Style.Combine(style, this.Style); 
+      return Style.Combine(this.Style, style);
     }
 
     public void ApplyTo(Control control)

@@ -111,6 +111,7 @@ namespace XEL.Tests
                 Press(Keys.H); Press(Keys.I); Press(Keys.X);
                 Press(Keys.Back);
                 Assert.Equal("hi", box.Text);
+                box.Select(1, 1);
 
                 SetKeys(new Keys[0], new[] { Keys.LeftControl });
                 Xel.GUI.Update(0.016f);
@@ -168,6 +169,12 @@ namespace XEL.Tests
             table.Add("Hit", handler);
             table.Invoke("Hit", 1);
             Assert.Equal(4, calls);
+
+            var events = new ControlEvents();
+            events.Create(ControlEvents.FOCUS);
+            events.OnFocus += c => calls = 10;
+            events.Invoke(ControlEvents.FOCUS, (Control)null);
+            Assert.Equal(10, calls);
         }
 
         [Fact]

@@ -98,6 +98,20 @@ namespace XEL.Tests
                 Xel.GUI.Update(0.016f);
                 Assert.Equal(0f, (float)button.RenderStyle.PaddingLeft);
                 Assert.Null(button.RenderStyle.BackColor);
+
+                screen.Theme.Add(new StyleDefinition(new Style { PaddingLeft = 9 }, "$Label^#clipper"));
+                var inner = new Label { Text = "in" };
+                clipper.Add(inner);
+                Xel.GUI.Update(0.016f);
+                Assert.Equal(9f, (float)inner.RenderStyle.PaddingLeft);
+
+                var tinted = new Control("tinted");
+                tinted.Style.BackColor = HSL.Green;
+                Assert.Equal(HSL.Green, tinted.CascadedStyle.BackColor);
+                new StyleDefinition(new Style { BackColor = HSL.Blue }, "#tinted").ApplyTo(tinted);
+                Assert.Equal(HSL.Blue, tinted.CascadedStyle.BackColor);
+                new Theme(new StyleDefinition(new Style { BackColor = HSL.Yellow }, "#tinted"), new StyleDefinition(new Style { BackColor = HSL.Cyan }, "#tinted")).ApplyTo(tinted);
+                Assert.Equal(HSL.Yellow, tinted.CascadedStyle.BackColor);
             });
         }
 

@@ -583,6 +583,7 @@ namespace XEL.GUI.Controls
 
         public void SelectAllText()
         {
+            DeselectText();
             CursorPos = 0;
             SelectCursorToEnd();
         }
