@@ -92,10 +92,10 @@ namespace XEL
     {
       set
       {
-        // Setting a different view writes the derived position, target and up straight into the
-        // backing fields, bypassing the property setters so ViewNeedsUpdate is not raised and the
-        // assigned matrix is kept as given.
-        if (_view != value)
+        // Setting a different view than the current one writes the derived position, target and up
+        // straight into the backing fields, bypassing the property setters so ViewNeedsUpdate is not
+        // raised and the assigned matrix is kept as given.
+        if (View != value)
           DecomposeViewLookAt(value, out _position, out _target, out _up);
         _view = value;
       }
@@ -234,6 +234,7 @@ namespace XEL
       ProjectionType = toCopy.ProjectionType;
       OffCenter = toCopy.OffCenter;
       UseFieldOfView = toCopy.UseFieldOfView;
+      Projection = toCopy.Projection;
     }
     /// <summary>
     /// Initializes a sample camera using view and projection matrices that uses off-center projection.

@@ -63,7 +63,7 @@ namespace XEL
     /// </summary>
     public float UpdatesPerSecondFloat { get { return 1f / DeltaTime; } }
     public float DrawTime { get; set; }
-    public int DrawsPerSecond { get { return (int)DrawsPerSecondFloat; } }
+    public int DrawsPerSecond { get { return (int)Math.Round(DrawsPerSecondFloat); } }
     /// <summary>
     /// Same as UpdatesPerSecondFloat: 0 before the first draw makes this infinite.
     /// </summary>

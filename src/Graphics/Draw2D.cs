@@ -94,7 +94,7 @@ namespace XEL.Graphics
             SB.Draw(Xel.Graphics.BlankPixel, new Rectangle(rect.X, rect.Y, 1, rect.Height), c);
 
             // Right
-            SB.Draw(Xel.Graphics.BlankPixel, new Rectangle(rect.X + rect.Width, rect.Y, 1, rect.Height), c);
+            SB.Draw(Xel.Graphics.BlankPixel, new Rectangle(rect.X + rect.Width, rect.Y, 1, rect.Height + 1), c);
             //Bottom
             SB.Draw(Xel.Graphics.BlankPixel, new Rectangle(rect.X, rect.Y + rect.Height, rect.Width, 1), c);
         }

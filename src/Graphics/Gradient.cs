@@ -78,6 +78,9 @@ namespace XEL.Graphics
 		/// </summary>
 		public C ColorAt<C>(float position) where C : IColor, new()
 		{
+			// Outside the stops the end colours continue.
+			ValidateStops();
+			position = MathHelper.Clamp(position, Stops[0].Position, Stops[Stops.Count - 1].Position);
 			var stopInd = IndexAt(position);
 			// Two stops at the same position divide by zero here.
 			var realPos = (position - Stops[stopInd].Position) / (Stops[stopInd + 1].Position - Stops[stopInd].Position);

@@ -25,7 +25,9 @@ namespace XEL.Graphics
             set
             {
                 // A non-null name switches the source to Content, which re-resolves the texture
-                // and discards any texture set directly.
+                // and discards any texture set directly or loaded under another name.
+                if (_assetName != value)
+                    _tex = null;
                 _assetName = value;
                 if (value != null)
                     Source = AssetOrigin.Content;
@@ -93,7 +95,7 @@ namespace XEL.Graphics
         }
 
         /// <summary>
-        /// For Content, a name not yet in the sprite cache is loaded and stored there.
+        /// For Content, a name not yet in the sprite cache, or disposed there, is loaded and stored there.
         /// </summary>
         public Texture2D GetTexture()
         {
@@ -102,7 +104,7 @@ namespace XEL.Graphics
                 case AssetOrigin.Content:
                     if (!String.IsNullOrEmpty(AssetName))
                     {
-                        if (!Xel.Assets.Sprites.ContainsKey(AssetName))
+                        if (!Xel.Assets.Sprites.ContainsKey(AssetName) || Xel.Assets.Sprites[AssetName].IsDisposed)
                             Xel.Assets.Sprites[AssetName] = Xel.Assets.Load<Texture2D>(AssetName);
                         return Xel.Assets.Sprites[AssetName];
                     }

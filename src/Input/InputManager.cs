@@ -171,8 +171,8 @@ namespace XEL.Input
 						var lat = Mouse.Delta.Y * Xel.DeltaTime * MathHelper.Pi * 0.03f;
 						// Vertical drag tilts around the camera's right axis, taken from Up
 						// crossed with Forward.
-						cam.Position = Vector3.Transform(cam.Position, Matrix.CreateFromAxisAngle(Vector3.Cross(cam.Up, cam.Forward), (float)lat));
-						cam.Up = Vector3.Transform(cam.Up, Matrix.CreateFromAxisAngle(Vector3.Cross(cam.Up, cam.Forward), (float)lat));
+						cam.Position = Vector3.Transform(cam.Position, Matrix.CreateFromAxisAngle(Vector3.Normalize(Vector3.Cross(cam.Up, cam.Forward)), (float)lat));
+						cam.Up = Vector3.Transform(cam.Up, Matrix.CreateFromAxisAngle(Vector3.Normalize(Vector3.Cross(cam.Up, cam.Forward)), (float)lat));
                         cam.Target = Vector3.Zero;
 					}
 				}
@@ -180,13 +180,12 @@ namespace XEL.Input
 			
 			// Shift halves this speed for finer zoom.
 			var sp = 160f * camSpeedScrollZ;
+			if (Keyboard.Current.Shift) {
+				sp /= 2F;
+			}
 			
 			if (Mouse.Delta.Scroll != 0) {
 				var forward = cam.Forward;
-
-				if (Keyboard.Current.Shift) {
-					sp /= 2F;
-				}
 
 				cam.Position += cam.Forward * (float)Mouse.Delta.Scroll * Xel.DeltaTime * sp;
 				cam.Forward = forward;
@@ -195,10 +194,6 @@ namespace XEL.Input
 			if (Keyboard.Current[ Keys.Space ]) {
 				if (Keyboard.Current[ Keys.Subtract ] || Keyboard.Current[ Keys.Add ]) {
 					var forward = cam.Forward;
-
-					if (Keyboard.Current.Shift) {
-						sp /= 2F;
-					}
 
 					// Space with Minus moves the camera backward and Space with Plus moves it
 					// forward.

@@ -40,6 +40,8 @@ namespace XEL.Tests
                 Assert.Same(game.Game, Xel.XELGame);
                 Assert.Equal(1 / 60f, Xel.DeltaTime, 3);
                 Assert.InRange(Xel.FPS, 1, 60);
+                game.Game.DrawTime = 1 / 60f;
+                Assert.Equal(60, game.Game.FPS);
                 Xel.SimulatedGameSpeed = 2;
                 Assert.Equal(Xel.DeltaTime / 2, Xel.GameTime);
                 Xel.SimulatedGameSpeed = 500;
@@ -113,6 +115,13 @@ namespace XEL.Tests
             var green = hsl.ColorAt<RGB>(0);
             Assert.Equal(new Vector3(0, 1, 0), new Vector3(green.R, green.G, green.B));
             Assert.Equal(180f, hsl.ColorAt<HSL>(0.5f).H, 3);
+
+            // Outside the stops the end colours continue.
+            var inner = new Gradient(new ColorStop(HSL.Red, 0.2f), new ColorStop(HSL.Green, 0.5f), new ColorStop(HSL.Blue, 0.8f));
+            var after = inner.ColorAt<RGB>(0.95f);
+            var before = inner.ColorAt<RGB>(0.1f);
+            Assert.Equal(new Vector3(0, 0, 1), new Vector3(after.R, after.G, after.B));
+            Assert.Equal(new Vector3(1, 0, 0), new Vector3(before.R, before.G, before.B));
         }
 
         [Fact]
@@ -131,6 +140,7 @@ namespace XEL.Tests
                 Near(Color.White, pixels[5, 15]);
                 Near(Color.Black, pixels[15, 15]);
                 Near(Color.White, pixels[25, 15]);
+                Near(Color.White, pixels[25, 25]);
                 // A triangle at angle 0 points right: its tip is right of centre, its base left.
                 Near(Color.Red, pixels[92, 30]);
                 Near(Color.Black, pixels[48, 30]);
@@ -178,6 +188,10 @@ namespace XEL.Tests
             {
                 var cam = new Camera(new Vector3(0, 0, 10), Vector3.Zero, Vector3.Up, MathHelper.PiOver4, 800, 600, 1, 100);
                 Assert.Equal(Matrix.CreateLookAt(new Vector3(0, 0, 10), Vector3.Zero, Vector3.Up), cam.View);
+                var saved = cam.View;
+                cam.Position = new Vector3(6, 0, 10);
+                cam.View = saved;
+                Assert.Equal(0f, Vector3.Distance(new Vector3(0, 0, 10), cam.Position), 4);
                 Assert.Equal(Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, 800 / 600f, 1, 100), cam.Projection);
 
                 cam.ProjectionType = ProjectionType.Orthographic;
@@ -190,6 +204,7 @@ namespace XEL.Tests
                 Assert.Equal(set, cam.Projection);
                 var fromMatrices = new Camera(cam.View, Matrix.CreatePerspectiveFieldOfView(1, 1, 1, 50), ProjectionType.Perspective);
                 Assert.Equal(Matrix.CreatePerspectiveFieldOfView(1, 1, 1, 50), fromMatrices.Projection);
+                Assert.Equal(fromMatrices.Projection, new Camera(fromMatrices).Projection);
 
                 var viewport = new Viewport(0, 0, 800, 600);
                 cam.ProjectionType = ProjectionType.Orthographic;

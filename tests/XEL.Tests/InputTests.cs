@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using XEL.Graphics;
@@ -151,6 +152,22 @@ namespace XEL.Tests
                 SetMouse(MouseAt(130, 100, false, 0), MouseAt(130, 100, false, 1));
                 InputManager.ControlCamera(cam);
                 Assert.True(cam.Position.Length() < 10f);
+
+                cam.Position = new Vector3(0, -8, 6);
+                cam.Target = Vector3.Zero;
+                SetMouse(MouseAt(100, 100, true), MouseAt(100, 130, true));
+                InputManager.ControlCamera(cam);
+                Assert.Equal(10f, cam.Position.Length(), 3);
+
+                // Shift halves the wheel and the Space+Add zoom alike: two steps of 160/60 each.
+                cam.Position = new Vector3(0, -10, 0);
+                cam.Up = Vector3.UnitZ;
+                cam.Target = Vector3.Zero;
+                SetKeys(new Keys[0], new[] { Keys.LeftShift, Keys.Space, Keys.Add });
+                SetMouse(MouseAt(130, 100, false, 0), MouseAt(130, 100, false, 1));
+                InputManager.ControlCamera(cam);
+                Assert.Equal(10f - 2 * 160 / 60f, cam.Position.Length(), 3);
+                SetKeys(new Keys[0], new Keys[0]);
             });
         }
 
@@ -193,6 +210,22 @@ namespace XEL.Tests
                 Assert.Equal(4, texture.Texture.Width);
                 Assert.Same(Xel.Assets.Sprites["Red"], texture.Texture);
                 Assert.Same(Xel.Assets.Sprites["Red"], Xel.Assets.Get<Texture2D>("Red"));
+                var root = Path.Combine(AppContext.BaseDirectory, content.RootDirectory);
+                File.Copy(Path.Combine(root, "Red.xnb"), Path.Combine(root, "Red2.xnb"), true);
+                texture.AssetName = "Red2";
+                Assert.NotSame(Xel.Assets.Sprites["Red"], texture.Texture);
+                Assert.Same(Xel.Assets.Sprites["Red2"], texture.Texture);
+
+                var assets = Xel.Assets;
+                Xel.Assets = new AssetManager(new ContentManager(content.ServiceProvider, content.RootDirectory));
+                try
+                {
+                    var own = new TextureSource("Red");
+                    Assert.False(own.Texture.IsDisposed);
+                    Xel.Assets.Unload();
+                    Assert.False(own.Texture.IsDisposed);
+                }
+                finally { Xel.Assets = assets; }
 
                 var fonts = Xel.Assets.Fonts;
                 var small = loaded["Sub/Small"];
