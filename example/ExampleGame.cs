@@ -21,8 +21,9 @@ namespace XEL.Example
             Xel.GUI.Theme = new Theme(
                 new StyleDefinition(new Style { TextColor = HSL.White, FontSize = 12 }, ""),
                 new StyleDefinition(new Style { BackColor = HSL.Gray25, Padding = 4 }, "$Button", "$DropDownMenu", "$TextBox", "$ListView", "$Window", "$DialogWindow", "$ControlDebugWindow", "$ProgressBarX"),
-                new StyleDefinition(new Style { BackColor = HSL.Azure }, "$Button:Hover", "$CheckBox:Checked", "$ListItem:Select", "$Grip", ".window-title"),
                 new StyleDefinition(new Style { BackColor = HSL.Gray50 }, "$CheckBox", ".slider-track"),
+                new StyleDefinition(new Style { BackColor = HSL.Azure }, "$Button:Hover", "$CheckBox:Checked", "$ListItem:Select", "$Grip", ".window-title"),
+                new StyleDefinition(new Style { ForeColor = HSL.Azure }, "$ProgressBarX"),
                 new StyleDefinition(new Style { Height = 24 }, ".window-title"),
                 new StyleDefinition(new Style { X = Scalar._100 - 22, Y = 2, Width = 20, Height = 20, BackColor = HSL.Red }, "#window-exit"));
             Xel.GUI.Screen = BuildScreen();
@@ -44,6 +45,7 @@ namespace XEL.Example
             var bar = Place(screen, new ProgressBarX(), 20, 210, 200, 20);
             slider.Events.OnUpdate += c => bar.Value = slider.Value;
             var menu = Place(screen, new DropDownMenu { Text = "Pick one" }, 20, 250, 160, 28);
+            menu.SetItemHeight(24);
             foreach (var item in new[] { "Red", "Green", "Blue" })
                 menu.AddItem(item);
             var list = Place(screen, new ListView(), 260, 20, 200, 150);

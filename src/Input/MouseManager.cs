@@ -158,8 +158,10 @@ namespace XEL.Input
 				newY *= sensitivityScale;
 
 				// The hardware cursor is moved to the scaled position, so the next reading already
-				// includes the sensitivity.
-				Microsoft.Xna.Framework.Input.Mouse.SetPosition((int)( mx + newX ), (int)( my + newY ));
+				// includes the sensitivity. With no motion it is left alone, as a reading taken
+				// without mouse focus is stale and moving back onto it would undo the user's move.
+				if (newX != 0 || newY != 0)
+					Microsoft.Xna.Framework.Input.Mouse.SetPosition((int)( mx + newX ), (int)( my + newY ));
 			}
 
 			var mouseInput = MouseInput.Get();
