@@ -92,9 +92,9 @@ namespace XEL
     {
       set
       {
-        // Setting a different view than the current one writes the derived position, target and up
-        // straight into the backing fields, bypassing the property setters so ViewNeedsUpdate is not
-        // raised and the assigned matrix is kept as given.
+        // Setting a different view writes the derived position, target and up straight into the
+        // backing fields, bypassing the property setters so ViewNeedsUpdate is not raised and the
+        // assigned matrix is kept as given.
         if (View != value)
           DecomposeViewLookAt(value, out _position, out _target, out _up);
         _view = value;
