@@ -126,8 +126,8 @@ namespace XEL
 
 		#region Color
 		/// <summary>
-		/// Floats go through Color's float constructor, which expects 0 to 1 and clamps, so nearly
-		/// every channel saturates at 255.
+		/// Floats go through Color's float constructor, which expects 0 to 1, so each channel is
+		/// spread over 0 to 255.
 		/// </summary>
 		public static Color ColorWithAlpha() { return new Color(Float(), Float(), Float(), Float()); }
 		public static Color Color() { return new Color(Float(), Float(), Float()); }

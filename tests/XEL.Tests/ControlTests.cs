@@ -122,6 +122,13 @@ namespace XEL.Tests
                 bar.Value = slider.Value;
                 Xel.GUI.Update(0.016f);
                 Assert.Equal(slider.Value, bar.RenderStyle.ForeColorSize.X.Percent, 3);
+
+                slider.MaxValue = 20; slider.MinValue = 10; slider.Value = 15;
+                Xel.GUI.Update(0.016f);
+                Xel.GUI.Update(0.016f);
+                Assert.InRange(((Rectangle)slider.Grip.DisplayRectangle).Center.X, 200, 206);
+                Click(new Point(101, 115));
+                Assert.Equal(10f, slider.Value);
             });
         }
 

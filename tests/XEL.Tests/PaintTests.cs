@@ -81,6 +81,9 @@ namespace XEL.Tests
                 Assert.InRange(text.Width, 8, 30);
                 Assert.True(Near(Color.Lime, pixels[447, 40]));
                 Assert.False(Near(Color.Lime, pixels[420, 40]));
+
+                label.Painting[Style.BACK_COLOR].Visible = false;
+                Assert.False(Near(Color.Blue, Render()[30, 30]));
             });
         }
 

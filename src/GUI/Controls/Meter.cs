@@ -38,18 +38,19 @@ namespace XEL.GUI.Controls
             }
         }
         /// <summary>
-        /// Divides by Range alone, so MinValue is not subtracted; with min 0 and max 200, a value
-        /// of 50 gives 0.25. When Range is zero the value divides by itself and clamps to 1 or 0.
+        /// Measured from MinValue; with min 100 and max 300, a value of 150 gives 0.25. When
+        /// Range is zero the offset divides by itself and clamps to 1 or 0.
         /// </summary>
         public virtual float NormalizedValue
         {
             get {
-                if (Value == 0) { return 0; }
-                else { return MathHelper.Clamp(Value / (Range != 0 ? Range : Value), 0, 1); }
+                float offset = Value - MinValue;
+                if (offset == 0) { return 0; }
+                else { return MathHelper.Clamp(offset / (Range != 0 ? Range : offset), 0, 1); }
             }
             set {
-                // The inverse also ignores MinValue: setting 0.5 with max 200 stores 100.
-                Value = MathHelper.Clamp(value, 0, 1) * Range;
+                // The inverse: setting 0.5 with min 100 and max 300 stores 200.
+                Value = MinValue + MathHelper.Clamp(value, 0, 1) * Range;
             }
         }
     }

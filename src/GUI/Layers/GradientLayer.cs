@@ -5,7 +5,7 @@ using XEL.Graphics;
 namespace XEL.GUI.Layers
 {
     /// <summary>
-    /// A cached layer that paints a linear gradient inside the rectangle it is given.
+    /// A cached layer that paints a gradient (linear, radial or angle, by its Type) inside the rectangle it is given.
     /// </summary>
     public class GradientLayer : CachedLayer
     {

@@ -198,6 +198,8 @@ namespace XEL.GUI.Layers
 		{
 			for (int i = 0; i < Layers.Count; i++)
 			{
+				if (!Layers[i].Visible)
+					continue;
 				Rectangle bounds = Layers[i].CurrentBounds;
 				Layers[i].Draw(new Rectangle(rect.X + bounds.X, rect.Y + bounds.Y, bounds.Width, bounds.Height));
 			}
