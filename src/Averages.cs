@@ -28,17 +28,18 @@ namespace XEL
     }
     public static float GeometricMean(this IEnumerable<float> data)
     {
-      float dataMean = 1;
+      float dataMean = 0;
 
+      // The logarithms are summed, as a product of many values overflows or underflows a float.
       for (int i = 0; i < data.Count(); i++)
       {
-        dataMean *= data.ElementAt(i);
+        dataMean += (float)Math.Log(data.ElementAt(i));
 
       }
       if (data.Count() > 0)
       {
-        // A zero element gives 0; an odd count of negative values can make Pow return NaN.
-        dataMean = (float)Math.Pow(dataMean, 1.0 / (float)data.Count());
+        // A zero element gives 0; a negative value makes Log return NaN.
+        dataMean = (float)Math.Exp(dataMean / (float)data.Count());
       }
       else
         dataMean = 0;
@@ -52,11 +53,10 @@ namespace XEL
       for (int i = 0; i < data.Count(); i++)
       {
 
-        // Zeros add nothing to the sum but still count, e.g. {2, 0} gives 2 / 0.5 = 4.
-        if (data.ElementAt(i) != 0)
-        {
-          dataMean = dataMean + (1f / data.ElementAt(i));
-        }
+        // A zero element makes the reciprocal sum infinite, so the mean is 0.
+        if (data.ElementAt(i) == 0)
+          return 0;
+        dataMean = dataMean + (1f / data.ElementAt(i));
       }
       if (dataMean != 0)
       {
@@ -69,11 +69,13 @@ namespace XEL
     }
     public static float Median(this IEnumerable<float> data)
     {
-      // An empty sequence makes the even branch read index -1 and throw.
       List<float> orderList = new List<float>(data);
       orderList.Sort();
       
       int count = orderList.Count();
+      // An empty sequence gives 0, as in the other averages.
+      if (count == 0)
+        return 0;
       
       if (count % 2 == 1)
       {

@@ -431,6 +431,9 @@ namespace XEL {
         /// <param name="v">The view matrix you use</param>
         /// <param name="p">The projection matrix you use</param>
         public static void DrawUsingMeshEffects(this Model m, Transform w, Matrix v, Matrix p) {
+            // Absolute bone transforms, so a mesh under nested bones gets its parents' transforms too.
+            Matrix[] bones = new Matrix[m.Bones.Count];
+            m.CopyAbsoluteBoneTransformsTo(bones);
             foreach (ModelMesh mesh in m.Meshes) {
                 // The foreach casts each effect to BasicEffect, so a mesh with any other effect
                 // type throws InvalidCastException here.
@@ -441,7 +444,7 @@ namespace XEL {
                     // The bone transform is applied first, then the Transform's scale, rotation
                     // and translation. Matrix products in XNA apply left to right, so this order
                     // scales before rotating and rotates before moving.
-                    effect.World = m.Bones[mesh.ParentBone.Index].Transform * w.ScaleMatrix * w.RotationMatrix * w.TranslationMatrix;
+                    effect.World = bones[mesh.ParentBone.Index] * w.ScaleMatrix * w.RotationMatrix * w.TranslationMatrix;
                     // Applies the first pass of the current technique after the matrices are set,
                     // ahead of mesh.Draw.
                     effect.ApplyDefaultPass();

@@ -134,15 +134,14 @@ namespace XEL
             UsesOwnSpriteBatch = true;
         }
         /// <summary>
-        /// Both branches set UsesOwnSpriteBatch to true, including when a caller-supplied batch is
-        /// stored.
+        /// A caller-supplied batch is stored as not owned; null creates an own one.
         /// </summary>
         public void SetSpriteBatch(SpriteBatch sb)
         {
             if (sb != null)
             {
                 _spritebatch = sb;
-                UsesOwnSpriteBatch = true;                       
+                UsesOwnSpriteBatch = false;
             }
             else
                 SetSpriteBatch();           

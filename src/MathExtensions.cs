@@ -256,7 +256,8 @@ namespace XEL
         /// </summary>
         public static void ToAxisAngle(this Quaternion q, out Vector3 axis, out float angle)
         {
-            angle = (float)Math.Acos(q.W);
+            // W is held to -1..1, as rounding can take a unit quaternion's W just past 1.
+            angle = (float)Math.Acos(MathHelper.Clamp(q.W, -1, 1));
             float div = (float)Math.Sin(angle);
             float mul = 0;
             if (div != 0)
@@ -293,36 +294,38 @@ namespace XEL
 
             angle = AngleTo(new Vector3(), forward);
 
-            if (angle.Y == MathHelper.PiOver2)
+            // X is the pitch and Y the yaw: straight up or down locks the gimbal, else the yaw and
+            // then the pitch are undone to read the roll.
+            if (angle.X == MathHelper.PiOver2)
             {
-                angle.X = ArcTanAngle(up.Z, up.X);
+                angle.Y = ArcTanAngle(up.Z, up.X);
                 angle.Z = 0;
             }
-            else if (angle.Y == -MathHelper.PiOver2)
+            else if (angle.X == -MathHelper.PiOver2)
             {
-                angle.X = ArcTanAngle(-up.Z, -up.X);
+                angle.Y = ArcTanAngle(-up.Z, -up.X);
                 angle.Z = 0;
             }
             else
             {
-                up = Vector3.Transform(up, Matrix.CreateRotationY(-angle.X));
-                up = Vector3.Transform(up, Matrix.CreateRotationX(-angle.Y));
+                up = Vector3.Transform(up, Matrix.CreateRotationY(-angle.Y));
+                up = Vector3.Transform(up, Matrix.CreateRotationX(-angle.X));
                 angle.Z = ArcTanAngle(up.Y, -up.X);
             }
             return angle;
         }
 
         /// <summary>
-        /// Whole-plane arctangent of Y over X. At X == 0 the result is +90° only for Y exactly 1;
-        /// any other Y gives -90°.
+        /// Whole-plane arctangent of Y over X. At X == 0 the result is +90° for a positive Y, -90°
+        /// for a negative one and 0 for Y == 0.
         /// </summary>
         private static float ArcTanAngle(float X, float Y)
         {
             if (X == 0)
-                if (Y == 1)
+                if (Y > 0)
                     return MathHelper.PiOver2;
                 else
-                    return -MathHelper.PiOver2;
+                    return Y < 0 ? -MathHelper.PiOver2 : 0;
 
             if (X > 0)
             {

@@ -19,10 +19,11 @@ namespace XEL
 
 		/// <summary>
 		/// Returns two points per cell, one on each of the two rings bounding a band, so
-		/// consecutive pairs form a triangle strip; for 4 bands and 8 around that makes 64 points.
+		/// consecutive pairs form a triangle strip; each band repeats its first column at its end to
+		/// close the seam, so 4 bands and 8 around make 72 points.
 		/// </summary>
 		public static Vector3[] SphereTriangleStripPoints(int segmentsHigh, int segmentsAround, float radius) {
-			var ar = new Vector3[((segmentsHigh) * (segmentsAround)) * 2];
+			var ar = new Vector3[((segmentsHigh) * (segmentsAround + 1)) * 2];
 			var index = 0;
 			// Bands step from pole to pole over pi radians, and points step around a full circle.
 			float segValueX = MathHelper.Pi / (segmentsHigh);
@@ -31,7 +32,7 @@ namespace XEL
 			for (int i = 0; i < segmentsHigh; i++) {
 				var anglex = segValueX * i;
 
-				for (int j = 0; j < segmentsAround; j++) {
+				for (int j = 0; j <= segmentsAround; j++) {
 					var angley = segValueY * j;
 
 					// Each point starts at the top pole, is tilted down by the band angle and then

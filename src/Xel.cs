@@ -12,14 +12,13 @@ namespace XEL
     {
         static float simGameSpeed = 1f;
         /// <summary>
-        /// Clamped to 0..100. At 0, GameTime divides by zero and becomes infinity.
+        /// Clamped to 0..100. At 0, GameTime is 0 and the game stands still.
         /// </summary>
         public static float SimulatedGameSpeed { get { return simGameSpeed; } set { simGameSpeed = MathHelper.Clamp(value, 0f, 100f); } }
         /// <summary>
-        /// Divides rather than multiplies, so a speed of 2 halves GameTime: 0.016 s per update
-        /// becomes 0.008.
+        /// Multiplies, so a speed of 2 doubles GameTime: 0.016 s per update becomes 0.032.
         /// </summary>
-        public static float GameTime { get { return DeltaTime / SimulatedGameSpeed; } }
+        public static float GameTime { get { return DeltaTime * SimulatedGameSpeed; } }
         public static float DeltaTime { get; set; }
         public static int UpdatesPerSecond { get { return (int)UpdatesPerSecondFloat; } }
         /// <summary>

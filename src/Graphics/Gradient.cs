@@ -104,10 +104,11 @@ namespace XEL.Graphics
 		/// </summary>
 		public int IndexAt(float position)
 		{
+			// Sorts and pads Stops in place, so calling it reorders the caller's list; it runs before
+			// the lock, as it creates a missing list.
+			ValidateStops();
 			lock(Stops)
 			{
-				// Sorts and pads Stops in place, so calling it reorders the caller's list.
-				ValidateStops();
 
 				for (int i = 0; i < Stops.Count - 1; i++)
 				{
@@ -130,8 +131,8 @@ namespace XEL.Graphics
 
 			while (Stops.Count < 2)
 			{
-				// Padding stops have a null colour, so blending toward them throws.
-				Stops.Add(new ColorStop(null, 0));
+				// Padding stops repeat the last colour, or are transparent when there is none.
+				Stops.Add(new ColorStop(Stops.Count > 0 ? Stops[Stops.Count - 1].Value : HSL.Transparent, 0));
 			}
 
 			Stops.Sort((s1, s2) => s1.Position.CompareTo(s2.Position));

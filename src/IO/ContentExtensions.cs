@@ -125,11 +125,13 @@ namespace XEL.IO
                 }
                 catch
                 {
-                    if (typeof(T) == typeof(Texture2D))
+                    // A duplicate key is dropped before the texture fallback, which would make a
+                    // texture that the second Add drops again without disposing it.
+                    if (typeof(T) == typeof(Texture2D) && !returnVal.ContainsKey(tempKeyFile))
                     {
                         try
                         {
-                            // Texture fallback; a duplicate key here is also swallowed.
+                            // Texture fallback, for a file the content manager can't load.
                             using (FileStream fileStream = file.OpenRead())
                                 returnVal.Add(tempKeyFile, (T)Convert.ChangeType(Texture2D.FromStream(Xel.Graphics.Device, fileStream), typeof(T)));
                         }

@@ -51,8 +51,12 @@ namespace XEL.Input
 		public void UpdateStates(float time) {
 			Mouse.Update();
 			// Any change on any device moves LastInputUtc forward, which lets idle time be
-			// measured.
-			if (!Mouse.Current.Equals(Mouse.Previous)) {
+			// measured. Previous holds the gamepad's scroll total when the pad drove the mouse, so
+			// the raw reading gets it too before the two are compared.
+			var mouse = new MouseInput(Mouse.Current);
+			if (ControllerControlsMouse && GamePad[PlayerIndex.One].ControlsMouse)
+				mouse.Scroll += (int)ControllerTotalMouseScroll;
+			if (!mouse.Equals(Mouse.Previous)) {
 				LastInputUtc = DateTime.UtcNow;
 			}
 

@@ -114,10 +114,9 @@ namespace XEL.Input
 			if (Check(Keys.Decimal))
 				txt += '.';
 
-			// Caps lock inverts shift for every key, not only letters. With caps lock on and shift
-			// held, the lowercase map is used.
-			if (Keyboard.GetState().CapsLock)
-				shift = !shift;
+			// Caps lock inverts shift for letters only. With caps lock on and shift held, letters
+			// are lowercase while digits and symbols stay shifted.
+			bool caps = Keyboard.GetState().CapsLock;
 
 			//Put these through because they require specific chars.
 
@@ -143,7 +142,7 @@ namespace XEL.Input
 				for (int i = (int)Keys.A; i <= (int)Keys.Z; i++)
 				{
 					if (Check((Keys)i))
-						txt += (char)('a' + i - (int)Keys.A);
+						txt += (char)((caps ? 'A' : 'a') + i - (int)Keys.A);
 				}
 				//Symbols
 				if (Check(Keys.OemMinus))
@@ -184,7 +183,7 @@ namespace XEL.Input
 				for (int i = (int)Keys.A; i <= (int)Keys.Z; i++)
 				{
 					if (Check((Keys)i))
-						txt += (char)('A' + i - (int)Keys.A);
+						txt += (char)((caps ? 'a' : 'A') + i - (int)Keys.A);
 				}
 
 				if (Check(Keys.D0))

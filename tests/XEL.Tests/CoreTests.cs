@@ -43,7 +43,7 @@ namespace XEL.Tests
                 game.Game.DrawTime = 1 / 60f;
                 Assert.Equal(60, game.Game.FPS);
                 Xel.SimulatedGameSpeed = 2;
-                Assert.Equal(Xel.DeltaTime / 2, Xel.GameTime);
+                Assert.Equal(Xel.DeltaTime * 2, Xel.GameTime);
                 Xel.SimulatedGameSpeed = 500;
                 Assert.Equal(100, Xel.SimulatedGameSpeed);
                 Xel.SimulatedGameSpeed = 1;
@@ -72,6 +72,14 @@ namespace XEL.Tests
                     for (int y = 20; y < 40; y++)
                         text |= pixels[x, y].R > 200 && pixels[x, y].B > 200;
                 Assert.True(text);
+
+                var own = g.SpriteBatch;
+                g.SpriteBatch = new SpriteBatch(g.Device);
+                Assert.False(g.UsesOwnSpriteBatch);
+                g.SpriteBatch.Dispose();
+                g.SpriteBatch = null;
+                Assert.True(g.UsesOwnSpriteBatch);
+                own.Dispose();
             });
         }
 
@@ -122,6 +130,11 @@ namespace XEL.Tests
             var before = inner.ColorAt<RGB>(0.1f);
             Assert.Equal(new Vector3(0, 0, 1), new Vector3(after.R, after.G, after.B));
             Assert.Equal(new Vector3(1, 0, 0), new Vector3(before.R, before.G, before.B));
+
+            // One stop is padded with its own colour; a default gradient gets a list.
+            var single = new Gradient(new ColorStop(HSL.Red, 0.5f)).ColorAt<RGB>(0.2f);
+            Assert.Equal(new Vector3(1, 0, 0), new Vector3(single.R, single.G, single.B));
+            Assert.Equal(0, default(Gradient).IndexAt(0.5f));
         }
 
         [Fact]
@@ -178,6 +191,11 @@ namespace XEL.Tests
                     });
                     Near(Color.Red, pixels[32, 28]);
                 }
+
+                // Each band of the sphere strip ends on the column it started with.
+                var strip = VertexHelp.SphereTriangleStripPoints(4, 8, 1);
+                Assert.Equal(72, strip.Length);
+                Assert.Equal(0f, Vector3.Distance(strip[0], strip[16]), 4);
             });
         }
 
@@ -232,6 +250,11 @@ namespace XEL.Tests
             Assert.Equal(2f, data.Median());
             Assert.Equal(2f, data.Mode());
             Assert.Equal(2f, new[] { 1f, 4f }.GeometricMean(), 4);
+            Assert.Equal(10f, Enumerable.Repeat(10f, 40).GeometricMean(), 3);
+            Assert.Equal(0f, new[] { 2f, 0f }.HarmonicMean());
+            Assert.Equal(0f, new float[0].Median());
+            var euler = MathExtensions.QuaternionToEuler_old(Quaternion.CreateFromYawPitchRoll(0.5f, 0.3f, 0.2f));
+            Assert.True(Vector3.Distance(new Vector3(0.3f, 0.5f, 0.2f), euler) < 1e-3f, euler.ToString());
             Assert.Equal(MathHelper.Pi, 180f.ToRadians(), 4);
 
             var moved = Transform.FromTranslation(new Vector3(1, 2, 3)) + TransformRates.FromRotationZ(0) * 1f;
