@@ -72,9 +72,8 @@ namespace XEL.GUI
     
     public bool Equals(BorderEdge other)
     {
-      // Colors are compared through the IColor operator, so equality of two edges depends on how
-      // that type defines equality.
-      return Width == other.Width && Color == other.Color && Style == other.Style && Ridge == other.Ridge;
+      // Colors are compared by value through their Equals, as == on IColor compares references.
+      return Width == other.Width && Equals(Color, other.Color) && Style == other.Style && Ridge == other.Ridge;
     }
     
     public static bool operator ==(BorderEdge one, BorderEdge two)

@@ -559,8 +559,8 @@ namespace XEL.GUI
         {
             Children.Remove(c);
             c.Parent = null;
-            // This removes the parent's style attachments, not those of the removed child.
-            StyleAttachments.Remove(this);
+            // The removed child's style attachments go with it.
+            StyleAttachments.Remove(c);
             return c;
         }
 

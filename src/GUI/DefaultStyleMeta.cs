@@ -17,10 +17,8 @@ namespace XEL.GUI
         /// child row's parent member must exist on the parent's type, or the aggregate cannot be
         /// linked. The X and Y flags mark the axis a relative scalar resolves against, for example
         /// padding-top resolves against height. "100% 100%" makes a fill cover the whole control by
-        /// default. The row order places each aggregate before its children. The fore-grad-type row
-        /// also sits in the back-grad group, so duplicate names are possible here. Any loader must
-        /// tolerate this or fail on it. Flags such as "inside ignore" are passed through as
-        /// written.
+        /// default. The row order places each aggregate before its children. Flags such as "inside
+        /// ignore" are passed through as written.
         /// </summary>
         internal static readonly string Meta =
 @"Type,Name,Description,Parent,Children,Flags,Default,Alternates
@@ -59,7 +57,7 @@ Vector2,text-shadow-offset,The offset of the text shadow relative to the text.,t
 float,text-shadow-x,The horizontal offset of the text shadow relative to the text.,text-shadow-offset:X,,X,,
 float,text-shadow-y,The vertical offset of the text shadow relative to the text.,text-shadow-offset:Y,,Y,,
 float,text-shadow-size,The size in pixels of the blur effect on the text shadow.,text-shadow:Size,,,,
-float,text-shadow-color,The color of the text shadow.,text-shadow:Color,,,,
+IColor,text-shadow-color,The color of the text shadow.,text-shadow:Color,,,,
 FontDescriptor,font,A font descriptor object which can be used to retrieve a SpriteFont.,text:Font,font-name font-size font-style,,,
 String,font-name,The name of a SpriteFont resource.,font:Name,,,,
 int,font-size,The size of a SpriteFont resource.,font:Size,,,,
@@ -98,12 +96,12 @@ ColorStyle,back-color,The solid background color.,background:Color,back-color-va
 IColor,back-color-value,,back-color:Value,,,,
 Scalar2,back-color-position,,back-color:Position,,inside ignore,,
 Scalar2,back-color-size,,back-color:Size,,inside ignore,100% 100%,
-GradientStyle,back-grad,The background color gradient.,background:Gradient,back-grad-value back-grad-position back-grad-size back-grad-angle,,,
+GradientStyle,back-grad,The background color gradient.,background:Gradient,back-grad-value back-grad-position back-grad-size back-grad-angle back-grad-type,,,
 IColor,back-grad-value,,back-grad:Value,,,,
 Scalar2,back-grad-position,,back-grad:Position,,inside ignore,,
 Scalar2,back-grad-size,,back-grad:Size,,inside ignore,100% 100%,
 float,back-grad-angle,,back-grad:Angle,,,,
-GradientType,fore-grad-type,,fore-grad:Type,,,,
+GradientType,back-grad-type,,back-grad:Type,,,,
 ImageStyle,back-image,The background image.,background:Image,back-image-name back-image-tex back-image-color back-image-position back-image-size back-image-angle,,,
 Texture2D,back-image-tex,The name of the background image asset.,back-image:Texture,,,,
 String,back-image-name,The name of the background image asset.,back-image:Name,,,,

@@ -150,6 +150,9 @@ namespace XEL.GUI
         
         public GUIManager()
         {
+            // A manager built before this one no longer follows window resizes.
+            if (Xel.GUI != null)
+                Xel.Game.Window.ClientSizeChanged -= Xel.GUI._OnWindowReSize;
             // Sets static back-references, so only the most recently built manager receives input
             // and serves Control.GUI.
             GUIInputListener.gui = this;
@@ -159,7 +162,7 @@ namespace XEL.GUI
             StyleMeta.LoadDefault();
             SysTheme = SystemTheme.Get();
 
-            // The handler is never removed, so the game window keeps this manager alive.
+            // The handler is removed when a later manager is built.
             Xel.Game.Window.ClientSizeChanged += _OnWindowReSize;
             Performance = new XELPerformanceDebugger();
         }
@@ -213,10 +216,10 @@ namespace XEL.GUI
                     if (History[index] != null)
                     {
                         var old = Screen;
-                        // Going through the Screen setter adds the current screen to History
-                        // again, so Back moves between the last two screens instead of walking
-                        // further back.
-                        Screen = History[index].CreateScreen();
+                        // The current screen is not added to History, and the entry used and those
+                        // after it are dropped, so each Back walks one screen further back.
+                        SwitchToScreenNoHistory(History[index].CreateScreen());
+                        History.RemoveRange(index, stepsBack);
                         return old;
                     }
                 }

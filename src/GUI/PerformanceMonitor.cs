@@ -288,8 +288,8 @@ namespace XEL.GUI
         /// </summary>
         public override Vector2 Measure(Vector2 spacing)
         {
-            // Unlike the base class, a set Position does not stop this from being measured.
-            if (Visible) return !string.IsNullOrEmpty(MeasureText) ?
+            // As in the base class, a set Position takes it out of the flowing layout.
+            if (Visible && !Position.HasValue) return !string.IsNullOrEmpty(MeasureText) ?
                 PerformanceMonitors.Font.MeasureString(MeasureText) + spacing :
                 PerformanceMonitors.Font.MeasureString(DisplayText) + spacing;
             return Vector2.Zero;

@@ -159,9 +159,9 @@ namespace XEL.GUI
       string value = string.Empty;
       
       if (this.Percent != 0f)
-        value += (this.Percent * 100).ToString() + '%';
+        value += (this.Percent * 100).ToString(NumberFormatInfo.InvariantInfo) + '%';
       if (this.Offset != 0f)
-        value += ((this.Percent != 0f && this.Offset > 0f) ? "+" : string.Empty) + this.Offset.ToString();
+        value += ((this.Percent != 0f && this.Offset > 0f) ? "+" : string.Empty) + this.Offset.ToString(NumberFormatInfo.InvariantInfo);
       
       if (this.Offset == 0f && this.Percent == 0f)
         value = "0";

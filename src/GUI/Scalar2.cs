@@ -46,10 +46,9 @@ namespace XEL.GUI
 
         public Vector2 ToVector2(Vector2 containerSize) { return ToVector2(containerSize.X, containerSize.Y); }
         /// <summary>
-        /// Passes the offsets as the container size, so the result is Percent*Offset+Offset, not
-        /// the plain offset.
+        /// The plain offsets, with the percentages left out.
         /// </summary>
-        public Vector2 ToVector2() { return ToVector2(X.Offset, Y.Offset); }
+        public Vector2 ToVector2() { return new Vector2(X.Offset, Y.Offset); }
         public Vector2 ToVector2(float containerWidth, float containerHeight)
         {
             return new Vector2(
@@ -165,12 +164,12 @@ namespace XEL.GUI
 
         /// <summary>
         /// Splits on spaces and commas; one token gives both axes, more tokens use the first two,
-        /// and no tokens yields Zero. Empty tokens from doubled separators are passed to
-        /// Scalar.Parse.
+        /// and no tokens yields Zero. Empty tokens from doubled separators, as in "1, 2", are
+        /// dropped.
         /// </summary>
         public static Scalar2 Parse(string str)
         {
-            var split = str.Trim().Split(new char[] { ' ', ',' });
+            var split = str.Trim().Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
 
             if (split.Length == 1) // Radial scalar
             {

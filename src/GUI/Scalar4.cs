@@ -71,9 +71,8 @@ namespace XEL.GUI
         }
         public static implicit operator Scalar4(Rectangle rect)
         {
-            // Maps X, Y, Width and Height onto Top, Bottom, Left and Right in that order, so these
-            // fields take the rectangle's values rather than its edge positions.
-            return new Scalar4(rect.X, rect.Y, rect.Width, rect.Height);
+            // Each edge takes the rectangle's edge position.
+            return new Scalar4(rect.Top, rect.Bottom, rect.Left, rect.Right);
         }
         public static implicit operator Scalar4(Scalar s)
         {

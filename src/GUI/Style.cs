@@ -1862,8 +1862,9 @@ namespace XEL.GUI
             for (int i = 0; i < this.ChangeList.Count; i++)
             {
                 string propertyName = this.ChangeList[i];
+                // A removal entry or a removed rule is skipped; later changes are still converted.
                 if (!HasRule(propertyName))
-                    return;
+                    continue;
 
                 StyleRuleMeta meta = StyleMeta.Get(propertyName);
 

@@ -61,7 +61,7 @@ namespace XEL.GUI
         }
         public override string ToString()
         {
-            return String.Format("{{new {0}({1})}}", CallerType == null ? "---" : CallerType.Name, Args.ToString());
+            return String.Format("{{new {0}({1})}}", CallerType == null ? "---" : CallerType.Name, String.Join(", ", Args));
         }
     }
 

@@ -187,7 +187,11 @@ namespace XEL.Tests
                 var back = (Window)Place(screen, new Window(), 100, 100, 200, 150);
                 var front = (Window)Place(screen, new Window(), 400, 100, 200, 150);
                 var label = Place(back, new Label { Text = "in" }, 10, 40, 50, 20);
+                back.Title = "Old";
+                back.UseTitleBar = false;
                 back.Title = "Back";
+                back.UseTitleBar = true;
+                Assert.Equal("Back", back.Title);
                 Xel.GUI.Update(0.016f);
                 Xel.GUI.Update(0.016f);
                 var labelBefore = (Rectangle)label.DisplayRectangle;
@@ -232,13 +236,15 @@ namespace XEL.Tests
         {
             game.Run(() =>
             {
+                Xel.GUI.Screen = new Screen();
                 Xel.GUI.History.Clear();
                 Xel.GUI.Screen = new SizedScreen();
                 Xel.GUI.Screen = new OtherScreen();
                 Xel.GUI.Back();
                 Assert.IsType<SizedScreen>(Xel.GUI.Screen);
-                Xel.GUI.GoToHistory(1);
-                Assert.IsType<OtherScreen>(Xel.GUI.Screen);
+                Xel.GUI.Back();
+                Assert.IsType<Screen>(Xel.GUI.Screen);
+                Assert.Empty(Xel.GUI.History);
                 Assert.Throws<ArgumentOutOfRangeException>(() => Xel.GUI.GoToHistory(99));
             });
         }

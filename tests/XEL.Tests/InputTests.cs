@@ -130,6 +130,30 @@ namespace XEL.Tests
                 Xel.GUI.Update(0.016f);
                 Assert.Equal("hiyo", box.Text);
                 SetKeys(new Keys[0], new Keys[0]);
+
+                box.MaxLength = 4;
+                box.CursorPos = 1;
+                box.InsertAtCursor("z");
+                Assert.Equal("hiyo", box.Text);
+
+                // A click in a scrolled box keeps the view and puts the cursor under the mouse.
+                box.MaxLength = -1;
+                box.Text = new string('m', 60);
+                box.CursorToEnd();
+                Xel.GUI.Update(0.016f);
+                var scroll = (float)box.Style.ScrollX;
+                Assert.True(scroll < 0);
+                SetMouse(MouseAt(100, 20), MouseAt(100, 20, true));
+                Xel.GUI.Update(0.016f);
+                SetMouse(MouseAt(100, 20, true), MouseAt(100, 20));
+                Xel.GUI.Update(0.016f);
+                Assert.Equal(scroll, (float)box.Style.ScrollX);
+                Assert.InRange(box.CursorBox.X, 88, 112);
+
+                var graphics = Xel.Graphics;
+                Xel.Graphics = new FakeGraphicsManager(game.Game);
+                try { box.DrawSelection(); }
+                finally { Xel.Graphics = graphics; }
             });
         }
 

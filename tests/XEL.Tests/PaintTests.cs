@@ -130,9 +130,12 @@ namespace XEL.Tests
                 Assert.Equal(layer.CurrentBounds, copy.CurrentBounds);
                 Assert.True(copy.Visible);
                 Assert.Equal(layer.DrawOrder, copy.DrawOrder);
+                layer.Offset = new Vector2(3, 4);
+                Assert.Equal(layer.Offset, ((XEL.GUI.Layers.TextLayer)layer.Copy()).Offset);
 
                 var wrapped = XEL.GUI.Layers.TextLayer.WrapText(Xel.Assets.DefaultFont, "Extraordinarily long", 20f);
                 Assert.StartsWith("Extraordinarily", wrapped);
+                Assert.Equal("a b\nc d", XEL.GUI.Layers.TextLayer.WrapText(Xel.Assets.DefaultFont, "a b\r\nc d", 500f));
             });
         }
 
@@ -167,6 +170,11 @@ namespace XEL.Tests
                 Assert.True(Near(Color.Lime, pixels[150, 150]));
                 Assert.True(Near(Color.Lime, pixels[102, 102]));
                 Assert.False(Near(Color.Lime, pixels[90, 150]));
+
+                int draws = 0;
+                canvas.DrawAction += (world, view, projection) => draws++;
+                canvas.ViewLayer.DrawLayer(new Rectangle(0, 0, 0, 50));
+                Assert.Equal(0, draws);
             });
         }
 
@@ -206,6 +214,9 @@ namespace XEL.Tests
                 Assert.Contains(entry, StyleAttachments.Get(target));
                 var blocks = ControlSelector.Parse(".debug-matched-styles").Filter(inspector);
                 Assert.Equal(1 + StyleAttachments.Get(target).Count, blocks.Count);
+                StyleAttachments.Remove(target);
+                inspector.SelectTarget(target);
+                Assert.Single(ControlSelector.Parse(".debug-matched-styles").Filter(inspector));
                 StyleAttachments.Active = false;
             });
         }

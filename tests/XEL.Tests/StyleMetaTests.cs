@@ -12,7 +12,7 @@ namespace XEL.Tests
         {
             StyleMeta.LoadDefault();
             var table = (IDictionary)typeof(StyleMeta).GetField("_table", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Assert.Equal(116, table.Count);
+            Assert.Equal(117, table.Count);
             Assert.True(StyleMeta.IsParent("padding-top", "padding"));
 
             var style = new Style();

@@ -149,6 +149,17 @@ namespace XEL.Tests
             Assert.Equal(new Scalar(0.5f, 10), Scalar.Parse("10+50%"));
             var two = new Scalar2(new Scalar(0.5f, 10), new Scalar(1f, -28));
             Assert.Equal(two, Scalar2.Parse(two.ToString()));
+            Assert.Equal(new Scalar2(1, 2), Scalar2.Parse("1, 2"));
+            Assert.Equal(new Vector2(10, -28), two.ToVector2());
+            Assert.Equal(new Scalar4(2, 6, 1, 4), (Scalar4)new Rectangle(1, 2, 3, 4));
+            Assert.Equal(new BorderEdge(2, new RGB(1, 0, 0)), new BorderEdge(2, new RGB(1, 0, 0)));
+
+            // A removal in the change list does not stop the later changes being resolved.
+            var style = new Style { X = 5 };
+            style.RemoveRule(Style.LOC_X);
+            style.Width = Scalar._50;
+            style.ConvertScalarsForChanged(new Vector2(200, 100));
+            Assert.Equal((Scalar)100, style.Width);
         }
 
         [Fact]
@@ -166,6 +177,9 @@ namespace XEL.Tests
                 Xel.GUI.Update(0.016f);
                 Assert.NotNull(list.ScrollBarY);
                 Assert.Equal(722, ((Rectangle)list.ScrollBarY.DisplayRectangle).X);
+                list.SetItemHeight(30);
+                Xel.GUI.Update(0.016f);
+                Assert.Equal(100, ((Rectangle)list.ScrollBarY.DisplayRectangle).Height);
             });
         }
     }

@@ -164,10 +164,11 @@ namespace XEL.GUI.Controls
         public void SetItemHeight(float height)
         {
             newItemHeight = height;
-            // Applies to every child, frame children included, and is remembered for items added
-            // later.
+            // Applies to every item, not to frame children such as the scroll bars, and is
+            // remembered for items added later.
             for (int i = 0; i < Children.Count; i++) { 
-                Children[i].Style.Height = (Scalar)height;
+                if (!Children[i].Style.IsFrameChild)
+                    Children[i].Style.Height = (Scalar)height;
             }
         }
         public override void Layout()

@@ -92,8 +92,7 @@ namespace XEL.GUI.Controls
                 // text.
                 _cursorPos = XELMath.Clamp(_cursorPos, 0, Text.Length);
                 cursorTimer = 0f;
-                // Uses the new position, so scrolling follows every cursor move, including each
-                // step of the mouse hit test.
+                // Uses the new position, so scrolling follows every cursor move.
                 ScrollToShowCursor();
             }
         }
@@ -354,6 +353,8 @@ namespace XEL.GUI.Controls
 
         public void DrawSelection()
         {
+            // With no font loaded there is nothing to measure a selection by, as in CursorBox.
+            if (TextStyle.SFont == null) return;
             string before = TextBeforeSelection;
             string selected = SelectedText;
             if (IsPassword)
@@ -510,16 +511,19 @@ namespace XEL.GUI.Controls
             // Walks each cursor index from 0 to Text.Length and stops at the first one whose left
             // edge is at or past the mouse. If the mouse is right of all text, the cursor ends at
             // Text.Length.
+            // The field is stepped, so the view does not scroll while it is searched; the cursor
+            // is set once at the end.
             for (int i = 0; i <= Text.Length; i++)
             {
-                CursorPos = i;
+                _cursorPos = i;
                 int cursorX = CursorBox.X;
                 if (previousX <= mouseX && mouseX <= cursorX)
                 {
-                    return;
+                    break;
                 }
                 previousX = cursorX;
             }
+            CursorPos = _cursorPos;
         }
 
         public void ScrollToShowCursor()
@@ -672,14 +676,13 @@ namespace XEL.GUI.Controls
 
         public void InsertAtCursor(string textToInsert)
         {
-            Text = Text.Insert(CursorPos, textToInsert);
-            // Characters past MaxLength are cut from the end of the whole text, not only from the
-            // inserted part. The cursor still advances by the full insert length, and CursorPos
-            // clamps it.
-            if (MaxLength > -1 && Text.Length > MaxLength)
+            // Only as much of the insert as fits under MaxLength goes in, so the text already
+            // there is kept; a full box takes nothing.
+            if (MaxLength > -1 && Text.Length + textToInsert.Length > MaxLength)
             {
-                Text = Text.Substring(0, MaxLength);
+                textToInsert = textToInsert.Substring(0, Math.Max(0, MaxLength - Text.Length));
             }
+            Text = Text.Insert(CursorPos, textToInsert);
             CursorPos += textToInsert.Length;
         }
 

@@ -11,7 +11,7 @@ namespace XEL.GUI.Controls
 
     ///<summary>The title of this window. Will apply to the title bar, if any.</summary>
     public string Title {
-      // With no title bar this returns empty, even after a title was assigned.
+      // With no title bar ever built this returns empty; one switched off keeps its title.
       get { return (TitleBar != null) ? TitleBar.Text : string.Empty; }
       set { 
         // If the title bar is switched on but not built yet, it is created first so the text isn't
@@ -45,7 +45,8 @@ namespace XEL.GUI.Controls
       var tb = ControlSelector.Parse("." + TITLE_BAR_GROUP).Get(this);
 
       if (UseTitleBar && tb == null) {
-        AddTitleBar();
+        // A title bar switched off earlier is put back, so its title and exit button are kept.
+        if (TitleBar != null) base.Add(TitleBar); else AddTitleBar();
         // The container moves down below the title bar and its height becomes 100% minus that
         // offset, so it still fills the rest of the window.
         Container.Style.Y = TitleBar.CascadedStyle.Height;

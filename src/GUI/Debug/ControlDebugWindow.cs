@@ -152,7 +152,8 @@ namespace XEL.GUI.Debug
 				// children are built.
 				activePnl.Style.Height = StyleMatchPanel(activePnl, "Control.Style", ActiveControl.Style);
 
-				List<StyleDefinition> attachments = StyleAttachments.Get(ActiveControl);
+				// A control with no entry, as while attachment tracking is off, lists no definitions.
+				List<StyleDefinition> attachments = StyleAttachments.Get(ActiveControl) ?? new List<StyleDefinition>();
 				
 				for (int i = 0; i < attachments.Count; i++)
 				{

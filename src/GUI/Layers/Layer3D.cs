@@ -98,7 +98,8 @@ namespace XEL.GUI.Layers
 		}
 		public override void DrawLayer(Rectangle bounds)
 		{
-			if (bounds.Width <= 0 && bounds.Height <= 0) return;
+			// Nothing is drawn into an area with no width or no height.
+			if (bounds.Width <= 0 || bounds.Height <= 0) return;
 
 			var tempPort = new Viewport(bounds);
 

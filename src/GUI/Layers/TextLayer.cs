@@ -70,6 +70,8 @@ namespace XEL.GUI.Layers
         public TextLayer(TextLayer toCopy) : base(toCopy)
         {
             Text = toCopy.Text;
+            Offset = toCopy.Offset;
+            Clip = toCopy.Clip;
         }
         public override RenderLayer Copy()
         {
@@ -209,9 +211,8 @@ namespace XEL.GUI.Layers
                 float spaceWidth = spriteFont.MeasureString(" ").X * scale;
                 
                 var builder = new StringBuilder();
-                // Splitting on both CR and LF turns each CRLF into an extra empty paragraph, which
-                // becomes a blank line in the output.
-                string[] paragraphs = text.Split(new char[] { '\n', '\r' });
+                // A CRLF, a lone LF or a lone CR each end one paragraph.
+                string[] paragraphs = text.Split(new string[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
                 for(int p = 0; p < paragraphs.Length; p++) {
                     var row = new StringBuilder();
                     string[] words = paragraphs[p].Split(new char[] { ' ' });
@@ -231,9 +232,8 @@ namespace XEL.GUI.Layers
                         }
                         row.Append(words[i] + " ");
                     }
-                    // AppendLine adds Environment.NewLine, which is CRLF on Windows; callers split
-                    // only on LF, so a CR stays at the end of each line.
-                    builder.AppendLine(row.ToString());
+                    // Rows end in LF alone on every platform, as callers split only on LF.
+                    builder.Append(row.ToString() + "\n");
                 }
                 text = builder.ToString();
             }
