@@ -142,7 +142,8 @@ namespace XEL.Tests
                 box.CursorToEnd();
                 Xel.GUI.Update(0.016f);
                 var scroll = (float)box.Style.ScrollX;
-                Assert.True(scroll < 0);
+                Assert.True(scroll > 0);
+                Assert.True(PaintTests.Bright(PaintTests.Render(), new Rectangle(14, 14, 180, 22)).Width > 50);
                 SetMouse(MouseAt(100, 20), MouseAt(100, 20, true));
                 Xel.GUI.Update(0.016f);
                 SetMouse(MouseAt(100, 20, true), MouseAt(100, 20));

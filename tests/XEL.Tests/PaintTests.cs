@@ -45,7 +45,7 @@ namespace XEL.Tests
             return Math.Abs(a.R - b.R) < 40 && Math.Abs(a.G - b.G) < 40 && Math.Abs(a.B - b.B) < 40;
         }
 
-        static Rectangle Bright(Color[,] pixels, Rectangle area)
+        public static Rectangle Bright(Color[,] pixels, Rectangle area)
         {
             int left = int.MaxValue, top = int.MaxValue, right = -1, bottom = -1;
             for (int x = area.Left; x < area.Right; x++)

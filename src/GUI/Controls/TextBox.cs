@@ -142,9 +142,10 @@ namespace XEL.GUI.Controls
                 }
                 Vector2 cursorSize = ActualCursorSize;
                 Rectangle paddingBox = (Rectangle)RenderStyle.PaddingBox;
-                // Adding ScrollX moves the cursor with the scrolled text. It can land outside the
-                // padding box until ScrollToShowCursor corrects it.
-                return new Rectangle(paddingBox.X + (int)textSize.X + (int)Style.ScrollX, paddingBox.Y, (int)cursorSize.X, (int)cursorSize.Y);
+                // A positive ScrollX moves the text left, as it moves children, so subtracting it
+                // moves the cursor with the scrolled text. It can land outside the padding box
+                // until ScrollToShowCursor corrects it.
+                return new Rectangle(paddingBox.X + (int)textSize.X - (int)Style.ScrollX, paddingBox.Y, (int)cursorSize.X, (int)cursorSize.Y);
             }
         }
 
@@ -246,7 +247,7 @@ namespace XEL.GUI.Controls
                 Vector2 beforeSize = TextStyle.SFont.MeasureString(before);
                 Vector2 selectedSize = TextStyle.SFont.MeasureString(selected);
                 Rectangle paddingBox = (Rectangle)RenderStyle.PaddingBox;
-                return new Rectangle(paddingBox.X + (int)beforeSize.X + (int)Style.ScrollX, paddingBox.Y, (int)selectedSize.X, (int)selectedSize.Y);
+                return new Rectangle(paddingBox.X + (int)beforeSize.X - (int)Style.ScrollX, paddingBox.Y, (int)selectedSize.X, (int)selectedSize.Y);
             }
         }
 
@@ -365,7 +366,7 @@ namespace XEL.GUI.Controls
             Vector2 beforeSize = TextStyle.SFont.MeasureString(before);
             Vector2 selectedSize = TextStyle.SFont.MeasureString(selected);
             Rectangle paddingBox = (Rectangle)RenderStyle.PaddingBox;
-            Rectangle highlight = new Rectangle(paddingBox.X + (int)beforeSize.X + (int)Style.ScrollX, paddingBox.Y, (int)selectedSize.X, (int)selectedSize.Y);
+            Rectangle highlight = new Rectangle(paddingBox.X + (int)beforeSize.X - (int)Style.ScrollX, paddingBox.Y, (int)selectedSize.X, (int)selectedSize.Y);
             // Clips the highlight to the padding box on both sides. For example, a left edge 10px
             // past the box moves X by 10 and narrows Width by 10.
             if (highlight.Right > paddingBox.Right)
@@ -535,12 +536,12 @@ namespace XEL.GUI.Controls
                 // Writes the same offset into all three style layers so the next cascade does not
                 // undo the scroll. Text overflowing on the right scrolls left by exactly the
                 // overhang.
-                RenderStyle.ScrollX = CascadedStyle.ScrollX = Style.ScrollX = Style.ScrollX - (cursorBox.Right - paddingBox.Right);
+                RenderStyle.ScrollX = CascadedStyle.ScrollX = Style.ScrollX = Style.ScrollX + (cursorBox.Right - paddingBox.Right);
                 return;
             }
             if (cursorBox.Left < paddingBox.Left)
             {
-                RenderStyle.ScrollX = CascadedStyle.ScrollX = Style.ScrollX = Style.ScrollX + (paddingBox.Left - cursorBox.Left);
+                RenderStyle.ScrollX = CascadedStyle.ScrollX = Style.ScrollX = Style.ScrollX - (paddingBox.Left - cursorBox.Left);
             }
         }
 
