@@ -192,6 +192,26 @@ namespace XEL.Tests
                     Near(Color.Red, pixels[32, 28]);
                 }
 
+                // A mesh under a nested bone is drawn with its parent bone's transform too.
+                var device = Xel.Graphics.Device;
+                var vertices = new VertexBuffer(device, VertexPositionNormalTexture.VertexDeclaration, 4, BufferUsage.None);
+                vertices.SetData(new[] { new Vector3(-1, 1, 0), new Vector3(1, 1, 0), new Vector3(-1, -1, 0), new Vector3(1, -1, 0) }
+                    .Select(v => new VertexPositionNormalTexture(v, Vector3.Backward, Vector2.Zero)).ToArray());
+                var indices = new IndexBuffer(device, IndexElementSize.SixteenBits, 6, BufferUsage.None);
+                indices.SetData(new short[] { 0, 1, 2, 2, 1, 3 });
+                var part = new ModelMeshPart { VertexBuffer = vertices, IndexBuffer = indices, NumVertices = 4, PrimitiveCount = 2 };
+                var mesh = new ModelMesh(device, new List<ModelMeshPart> { part });
+                part.Effect = new BasicEffect(device);
+                var root = new ModelBone { Index = 0, Transform = Matrix.CreateTranslation(2, 0, 0) };
+                var bone = new ModelBone { Index = 1, Parent = root, Transform = Matrix.Identity };
+                root.AddChild(bone);
+                bone.AddMesh(mesh);
+                mesh.ParentBone = bone;
+                var model = new Model(device, new List<ModelBone> { root, bone }, new List<ModelMesh> { mesh }) { Root = root };
+                var drawn = Drawn(64, 64, () => model.DrawUsingMeshEffects(Transform.Identity, view, projection));
+                Near(Color.Black, drawn[32, 32]);
+                Assert.NotEqual(Color.Black, drawn[56, 32]);
+
                 // Each band of the sphere strip ends on the column it started with.
                 var strip = VertexHelp.SphereTriangleStripPoints(4, 8, 1);
                 Assert.Equal(72, strip.Length);
