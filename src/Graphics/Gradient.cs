@@ -109,7 +109,6 @@ namespace XEL.Graphics
 			ValidateStops();
 			lock(Stops)
 			{
-
 				for (int i = 0; i < Stops.Count - 1; i++)
 				{
 					if (Stops[i].Position <= position && position <= Stops[i + 1].Position)
