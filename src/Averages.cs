@@ -39,7 +39,7 @@ namespace XEL
       if (data.Count() > 0)
       {
         // A zero element gives 0; a negative value makes Log return NaN.
-        dataMean = (float)Math.Exp(dataMean / (float)data.Count());
+        dataMean = (float)Math.Exp(dataMean / data.Count());
       }
       else
         dataMean = 0;
@@ -100,7 +100,7 @@ namespace XEL
       // input gives 0.
       foreach (float value in data.OrderBy(f => f))
       {
-        currentValue = (float)value;
+        currentValue = value;
         
         // lastValue starts at 0, so leading zeros join an already open run.
         if (currentValue != lastValue)

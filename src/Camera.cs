@@ -170,7 +170,7 @@ namespace XEL
     /// Height of zero yields an infinite or NaN aspect ratio, which the field-of-view projection
     /// then receives.
     /// </summary>
-    public float AspectRatio { get { return (float)Width / Height; } }
+    public float AspectRatio { get { return Width / Height; } }
     /// <summary>Get or set camera projection's near plane's distance from camera
     /// viewing position (Position). Make sure you are setting greater than zero value.</summary>
     public float Near

@@ -91,12 +91,12 @@ namespace XEL
     public static RGB ToRGB(this Color c)
     {
       // RGB.ToXNA premultiplies by alpha, so the alpha is divided back out here.
-      float a = ((float)c.A) / 255f;
+      float a = c.A / 255f;
       float unmultiply = a > 0 ? 1f / a : 1f;
       return new RGB(
-        ((float)c.R) / 255f * unmultiply,
-        ((float)c.G) / 255f * unmultiply,
-        ((float)c.B) / 255f * unmultiply,
+        c.R / 255f * unmultiply,
+        c.G / 255f * unmultiply,
+        c.B / 255f * unmultiply,
         a);
     }
     public static HSL ToHSL(this Color c)

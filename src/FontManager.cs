@@ -36,7 +36,7 @@ namespace XEL
         {
         }
 
-                public SpriteFont this[FontDescriptor font]
+        public SpriteFont this[FontDescriptor font]
         {
             get
             {

@@ -369,10 +369,10 @@ namespace XEL {
         /// <param name="tex">the texture to extract color data from</param>
         public static Color[] GetData(this Texture2D tex) {
             // Allocates one Color per pixel, width times height, and fills it from the texture.
-            Color[] col1 = new Color[tex.Width * tex.Height];
-            tex.GetData(col1);
+            Color[] colors = new Color[tex.Width * tex.Height];
+            tex.GetData(colors);
 
-            return col1;
+            return colors;
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace XEL {
         /// transforms.
         /// </summary>
         public static BoundingSphere MeasureModel(this Model model) {
-            List<BoundingSphere> cumsum = new List<BoundingSphere>();
+            List<BoundingSphere> spheres = new List<BoundingSphere>();
 
             // Absolute bone transforms are needed because each mesh bounding sphere is in its
             // parent bone's local space. A mesh under a nested bone would otherwise be measured in
@@ -395,11 +395,11 @@ namespace XEL {
                 // Transforms each mesh sphere into model space before merging.
                 mesh.BoundingSphere.Transform(ref meshTransform, out sphere);
 
-                cumsum.Add(sphere);
+                spheres.Add(sphere);
             }
 
             // Merging the spheres of all meshes gives one sphere that contains all of them.
-            sphere = XELMath.MergeSpheres(cumsum);
+            sphere = XELMath.MergeSpheres(spheres);
 
             return sphere;
         }

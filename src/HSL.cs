@@ -122,12 +122,11 @@ namespace XEL
 		/// </summary>
 		public RGB ToRGB()
 		{
-			RGB rgb = new RGB();
 			float C = Chroma;
 			float Hp = Hue / 60f;
 			// Hp % 2 is taken before subtracting 1, so X peaks at odd sextants.
-			float X = (float)(C * (1f - Math.Abs((Hp % 2f) - 1f)));
-			rgb = ColorHelp.IntermediateRGB(Hue, C, X);
+			float X = C * (1f - Math.Abs((Hp % 2f) - 1f));
+			RGB rgb = ColorHelp.IntermediateRGB(Hue, C, X);
 
 			float m = L - C * 0.5f;
 
@@ -311,22 +310,22 @@ namespace XEL
 		/// </summary>
 		public IColor Spin(float amt)
 		{
-			return (IColor)new HSL(H + amt, S, L, A);
+			return new HSL(H + amt, S, L, A);
 		}
 
 		public IColor Saturate(float amt)
 		{
-			return (IColor)new HSL(H, S + amt, L, A);
+			return new HSL(H, S + amt, L, A);
 		}
 
 		public IColor Lighten(float amt)
 		{
-			return (IColor)new HSL(H, S, L + amt, A);
+			return new HSL(H, S, L + amt, A);
 		}
 
 		public IColor Fade(float amt)
 		{
-			return (IColor)new HSL(H, S, L, A + amt);
+			return new HSL(H, S, L, A + amt);
 		}
 
 		#region Conversions

@@ -27,13 +27,13 @@ namespace XEL
             length = v.X * v.X + v.Y * v.Y + v.Z * v.Z;
             if (length != 0.0f)
             {
-                float num = 1f / (float)Math.Sqrt(length);
+                float inverseLength = 1f / (float)Math.Sqrt(length);
                 // Squared length times the inverse square root gives the length itself, e.g. 25 *
                 // (1/5) = 5.
-                length *= num;
-                v.X *= num;
-                v.Y *= num;
-                v.Z *= num;
+                length *= inverseLength;
+                v.X *= inverseLength;
+                v.Y *= inverseLength;
+                v.Z *= inverseLength;
             }
             return v;
         }
@@ -46,14 +46,14 @@ namespace XEL
             if (v.X == 0.0f && v.Y == 0.0f && v.Z == 0.0f)
                 return v;
 
-            float num = v.X * v.X + v.Y * v.Y + v.Z * v.Z;
-            if (num != 0.0f)
+            float length = v.X * v.X + v.Y * v.Y + v.Z * v.Z;
+            if (length != 0.0f)
             {
-                float num1 = 1f / (float)Math.Sqrt(num);
-                num *= num1;
-                v.X *= num1;
-                v.Y *= num1;
-                v.Z *= num1;
+                float inverseLength = 1f / (float)Math.Sqrt(length);
+                length *= inverseLength;
+                v.X *= inverseLength;
+                v.Y *= inverseLength;
+                v.Z *= inverseLength;
             }
             return v;
         }
@@ -63,19 +63,19 @@ namespace XEL
         /// </summary>
         public static Rectangle? Intersect(this Rectangle r1, Rectangle r2)
         {
-            int num = Math.Max(r1.X, r2.X);
-            int num2 = r1.X + r1.Width;
-            int num3 = r2.X + r2.Width;
-            int num4 = Math.Min(num2, num3);
-            if (num4 > num)
+            int left = Math.Max(r1.X, r2.X);
+            int right1 = r1.X + r1.Width;
+            int right2 = r2.X + r2.Width;
+            int right = Math.Min(right1, right2);
+            if (right > left)
             {
-                int num5 = Math.Max(r1.Y, r2.Y);
-                int num6 = r1.Y + r1.Height;
-                int num7 = r2.Y + r2.Height;
-                int num8 = Math.Min(num6, num7);
-                if (num8 > num5)
+                int top = Math.Max(r1.Y, r2.Y);
+                int bottom1 = r1.Y + r1.Height;
+                int bottom2 = r2.Y + r2.Height;
+                int bottom = Math.Min(bottom1, bottom2);
+                if (bottom > top)
                 {
-                    return new Rectangle(num, num5, num4 - num, num8 - num5);
+                    return new Rectangle(left, top, right - left, bottom - top);
                 }
             }
             return null;
@@ -86,19 +86,19 @@ namespace XEL
         /// </summary>
         public static ScalarRectangle? Intersect(this ScalarRectangle r1, ScalarRectangle r2)
         {
-            float num = Math.Max((int)r1.X, (int)r2.X);
-            float num2 = r1.X.Offset + r1.Width.Offset;
-            float num3 = r2.X.Offset + r2.Width.Offset;
-            float num4 = Math.Min(num2, num3);
-            if (num4 > num)
+            float left = Math.Max((int)r1.X, (int)r2.X);
+            float right1 = r1.X.Offset + r1.Width.Offset;
+            float right2 = r2.X.Offset + r2.Width.Offset;
+            float right = Math.Min(right1, right2);
+            if (right > left)
             {
-                float num5 = Math.Max((int)r1.Y, (int)r2.Y);
-                float num6 = r1.Y.Offset + r1.Height.Offset;
-                float num7 = r2.Y.Offset + r2.Height.Offset;
-                float num8 = Math.Min(num6, num7);
-                if (num8 > num5)
+                float top = Math.Max((int)r1.Y, (int)r2.Y);
+                float bottom1 = r1.Y.Offset + r1.Height.Offset;
+                float bottom2 = r2.Y.Offset + r2.Height.Offset;
+                float bottom = Math.Min(bottom1, bottom2);
+                if (bottom > top)
                 {
-                    return new ScalarRectangle(num, num5, num4 - num, num8 - num5);
+                    return new ScalarRectangle(left, top, right - left, bottom - top);
                 }
             }
             return null;
@@ -183,7 +183,7 @@ namespace XEL
         /// </summary>
         public static Vector3 ToVector3Intensive(this Quaternion q1)
         {
-            Vector3 rvector = Vector3.Zero; ;
+            Vector3 rvector = Vector3.Zero;
             float rmin = float.MaxValue;
 
             for (int x = 0; x < 360; x++)
@@ -194,12 +194,12 @@ namespace XEL
                     {
                         Quaternion q2 = (new Vector3(x, y, z).ToQuaternionFromDegrees());
 
-                        float dif1 = q1.X - q2.X;
-                        float dif3 = q1.Y - q2.Y;
-                        float dif4 = q1.Z - q2.Z;
-                        float dif2 = q1.W - q2.W;
+                        float difX = q1.X - q2.X;
+                        float difY = q1.Y - q2.Y;
+                        float difZ = q1.Z - q2.Z;
+                        float difW = q1.W - q2.W;
 
-                        float diff = dif1 * dif1 + dif2 * dif2 + dif3 * dif3 + dif4 * dif4;
+                        float diff = difX * difX + difW * difW + difY * difY + difZ * difZ;
 
                         if (diff < rmin)
                         {
@@ -268,11 +268,10 @@ namespace XEL
         }
         public static Vector3 QuaternionToEuler_new(Quaternion q)
         {
-            Quaternion q1 = q;
-            double Q0 = q1.W;
-            double Q1 = q1.Y;
-            double Q2 = q1.X;
-            double Q3 = q1.Z;
+            double Q0 = q.W;
+            double Q1 = q.Y;
+            double Q2 = q.X;
+            double Q3 = q.Z;
 
 
             // Asin of values just outside -1..1 from rounding returns NaN for X near straight up
@@ -286,13 +285,10 @@ namespace XEL
         }
         public static Vector3 QuaternionToEuler_old(Quaternion rotation)
         {
-            Vector3 angle;
-            angle = new Vector3();
-
             Vector3 forward = Vector3.Transform(Vector3.Forward, rotation);
             Vector3 up = Vector3.Transform(Vector3.Up, rotation);
 
-            angle = AngleTo(new Vector3(), forward);
+            Vector3 angle = AngleTo(new Vector3(), forward);
 
             // X is the pitch and Y the yaw: straight up or down locks the gimbal, else the yaw and
             // then the pitch are undone to read the roll.
@@ -348,8 +344,7 @@ namespace XEL
         /// </summary>
         private static Vector3 AngleTo(Vector3 from, Vector3 location)
         {
-            Vector3 angle;
-            angle = new Vector3();
+            Vector3 angle = new Vector3();
             Vector3 v3 = Vector3.Normalize(location - from);
             angle.X = (float)Math.Asin(v3.Y);
             angle.Y = ArcTanAngle(-v3.Z, -v3.X);

@@ -17,7 +17,7 @@ namespace XEL
 		/// <summary>
 		/// Two pi as a float, one full rotation in radians.
 		/// </summary>
-		private const float FullRotation = 6.2831855f;
+		private const float FullRotation = MathHelper.TwoPi;
 		#endregion
  
 		#region Arrays
@@ -100,7 +100,7 @@ namespace XEL
 		public static Vector2 Float2(float max) { return new Vector2(Float(max), Float(max)); }
 		public static Vector2 Float2(float xmax, float ymax) { return new Vector2(Float(xmax), Float(ymax)); }
 		public static Vector2 Float2(float xmin, float xmax, float ymin, float ymax) { return new Vector2(Float(xmin, xmax), Float(ymin, ymax)); }
-		public static Vector2 Float2(Vector2 min, Vector2 max) { return new Vector2(Float((float)min.X, (float)max.X), Float((float)min.Y, (float)max.Y)); }
+		public static Vector2 Float2(Vector2 min, Vector2 max) { return new Vector2(Float(min.X, max.X), Float(min.Y, max.Y)); }
 
 		/// <summary>
 		/// Components span -1 to 1, so any direction is possible, though the cube sampling favours
@@ -135,10 +135,10 @@ namespace XEL
 		{
 			// Ordering the bounds with Min/Max lets the two colours be passed either way round;
 			// the int cast truncates, so the upper channel value is almost never reached.
-			int R = (int)Float((float)Math.Min(c1.R, c2.R), (float)Math.Max(c1.R, c2.R));
-			int G = (int)Float((float)Math.Min(c1.G, c2.G), (float)Math.Max(c1.G, c2.G));
-			int B = (int)Float((float)Math.Min(c1.B, c2.B), (float)Math.Max(c1.B, c2.B));
-			int A = (int)Float((float)Math.Min(c1.A, c2.A), (float)Math.Max(c1.A, c2.A));
+			int R = (int)Float(Math.Min(c1.R, c2.R), Math.Max(c1.R, c2.R));
+			int G = (int)Float(Math.Min(c1.G, c2.G), Math.Max(c1.G, c2.G));
+			int B = (int)Float(Math.Min(c1.B, c2.B), Math.Max(c1.B, c2.B));
+			int A = (int)Float(Math.Min(c1.A, c2.A), Math.Max(c1.A, c2.A));
 			return new Color(R, G, B, A);
 		}
 		#endregion

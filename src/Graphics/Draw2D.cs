@@ -133,7 +133,7 @@ namespace XEL.Graphics
             for (int incr = 0; incr <= vertexCount; ++incr)
             {
                 var v = Vector3.Transform(Vector3.Right, Matrix.CreateRotationZ(incrementAngle * incr));
-                float gradient = (float)incr / (float)vertexCount;
+                float gradient = (float)incr / vertexCount;
                 vertices[i].Color = vertices[i + 1].Color = grad.ColorAt<HSL>(gradient).ToXNA();
                 vertices[i].Position = v * 1f;
                 vertices[i + 1].Position = Vector3.Zero;
@@ -281,8 +281,8 @@ namespace XEL.Graphics
         /// </summary>
         static float LengthAtAngle(float width, float height, float angle)
         {
-            const float pi = (float)Math.PI;
-            const float pi_4 = (float)Math.PI / 4;
+            const float pi = MathHelper.Pi;
+            const float pi_4 = MathHelper.PiOver4;
             angle = MathHelper.WrapAngle(angle) + pi;
             float side = (float)Math.Sqrt(width * width + height * height) * 1.1f;
             if (angle > pi_4 * 0 && angle <= pi_4 * 1)

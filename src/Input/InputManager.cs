@@ -11,7 +11,7 @@ namespace XEL.Input
 		/// <summary>
 		/// Raw scroll amount for one wheel notch.
 		/// </summary>
-		public const int ScrollUnit = (120);
+		public const int ScrollUnit = 120;
 
 		public static bool ControllerControlsMouse = true;
 		public static bool KeepMouseOnScreen = false;
@@ -105,13 +105,13 @@ namespace XEL.Input
 				);
 
 				// Handle scrolling.
-				var sdt = rightStick.Y * ControllerScrollSpeed + ControllerTotalMouseScroll;
+				var scrollTotal = rightStick.Y * ControllerScrollSpeed + ControllerTotalMouseScroll;
 				// The scroll total keeps building across frames and is added whole to the current
 				// scroll each time.
-				ControllerTotalMouseScroll = sdt;
+				ControllerTotalMouseScroll = scrollTotal;
 
 				var scroll = mouse.Scroll;
-				scroll += ((int)sdt);
+				scroll += (int)scrollTotal;
 				
 				if (KeepMouseOnScreen) {
 					loc.X = (int)MathHelper.Clamp(loc.X, 0, XEL.GUI.GUIManager.ScreenWidth);
@@ -129,8 +129,7 @@ namespace XEL.Input
 				right |= GamePad[pind].Current.IsDown(Buttons.B);
 				right |= GamePad[pind].Current.IsDown(Buttons.RightStick);
 
-				MouseInput amo = new MouseInput(loc.X, loc.Y, scroll, left, mouse.Middle, right, mouse.Extra1, mouse.Extra2);
-				Mouse.Current = amo;
+				Mouse.Current = new MouseInput(loc.X, loc.Y, scroll, left, mouse.Middle, right, mouse.Extra1, mouse.Extra2);
 				// The OS cursor is moved to match, otherwise the next Update would read the old
 				// position back.
 				Mouse.SetMousePositionFromCurrent();
@@ -167,16 +166,16 @@ namespace XEL.Input
 						// Horizontal drag orbits the camera around the world Z axis and then aims
 						// it at the origin.
 						var lon = Mouse.Delta.X * Xel.DeltaTime * MathHelper.Pi * -0.03f;
-						cam.Position = Vector3.Transform( cam.Position, Matrix.CreateRotationZ( (float)lon ) );
-						cam.Up = Vector3.Transform( cam.Up, Matrix.CreateRotationZ( (float)lon ) );
+						cam.Position = Vector3.Transform( cam.Position, Matrix.CreateRotationZ( lon ) );
+						cam.Up = Vector3.Transform( cam.Up, Matrix.CreateRotationZ( lon ) );
                         cam.Target = Vector3.Zero;
 					}
 					if(Mouse.Delta.Y != 0) {
 						var lat = Mouse.Delta.Y * Xel.DeltaTime * MathHelper.Pi * 0.03f;
 						// Vertical drag tilts around the camera's right axis, taken from Up
 						// crossed with Forward.
-						cam.Position = Vector3.Transform(cam.Position, Matrix.CreateFromAxisAngle(Vector3.Normalize(Vector3.Cross(cam.Up, cam.Forward)), (float)lat));
-						cam.Up = Vector3.Transform(cam.Up, Matrix.CreateFromAxisAngle(Vector3.Normalize(Vector3.Cross(cam.Up, cam.Forward)), (float)lat));
+						cam.Position = Vector3.Transform(cam.Position, Matrix.CreateFromAxisAngle(Vector3.Normalize(Vector3.Cross(cam.Up, cam.Forward)), lat));
+						cam.Up = Vector3.Transform(cam.Up, Matrix.CreateFromAxisAngle(Vector3.Normalize(Vector3.Cross(cam.Up, cam.Forward)), lat));
                         cam.Target = Vector3.Zero;
 					}
 				}

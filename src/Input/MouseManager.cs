@@ -12,7 +12,7 @@ namespace XEL.Input
 		/// <summary>
 		/// All MouseButtons values, used by the Any* properties to test every button.
 		/// </summary>
-		public readonly static MouseButtons[] ButtonValues = (MouseButtons[])Enum.GetValues(typeof(MouseButtons)).OfType<MouseButtons>().ToArray();
+		public readonly static MouseButtons[] ButtonValues = Enum.GetValues(typeof(MouseButtons)).OfType<MouseButtons>().ToArray();
 
 		public static bool ApplySensitivity = true;
 		public static float Sensitivity = 0.5F;
@@ -169,7 +169,7 @@ namespace XEL.Input
 
 			if (ScrollAdjustment != 0) {
 				// Integer division turns raw scroll into notches, so values under 120 add nothing.
-				mouseInput.Scroll += (int)( ScrollAdjustment / 120);
+				mouseInput.Scroll += ScrollAdjustment / MouseInput.ScrollUnit;
 			}
 
 			Current = mouseInput;
