@@ -971,13 +971,13 @@ namespace XEL.GUI
                     // padding and scroll.
                     if (LayoutMode != LayoutMode.ParentDirect)
                     {
-                        newLoc.X += (float)Parent.RenderStyle.BorderLeft.Width.ToFloat();
-                        newLoc.Y += (float)Parent.RenderStyle.BorderTop.Width.ToFloat();
+                        newLoc.X += Parent.RenderStyle.BorderLeft.Width.ToFloat();
+                        newLoc.Y += Parent.RenderStyle.BorderTop.Width.ToFloat();
 
                         if (!_renderStyle.IsFrameChild)
                         {
-                            newLoc.X += (float)Parent.RenderStyle.PaddingLeft.ToFloat();
-                            newLoc.Y += (float)Parent.RenderStyle.PaddingTop.ToFloat();
+                            newLoc.X += Parent.RenderStyle.PaddingLeft.ToFloat();
+                            newLoc.Y += Parent.RenderStyle.PaddingTop.ToFloat();
                             // Scroll is subtracted only for non-frame children, so frame children
                             // stay fixed while the content scrolls.
                             newLoc -= Parent.RenderStyle.Scroll;

@@ -337,14 +337,14 @@ namespace XEL.GUI {
             if (eventH != null) {
                 // Delegate.Remove drops the last occurrence of the handler only. If the handler is
                 // not in the list, the list comes back unchanged.
-                ControlEventHandler del1 = (ControlEventHandler)Delegate.Remove(eventH, del);
+                ControlEventHandler remaining = (ControlEventHandler)Delegate.Remove(eventH, del);
                 // Once the last handler is gone, the entry is deleted rather than kept as null, so
                 // Get returns null and Invoke skips the call.
-                if (del1 == null) {
+                if (remaining == null) {
                     eventTable.Remove(name);
                 }
                 else {
-                    eventTable[name] = del1;
+                    eventTable[name] = remaining;
                 }
             }
         }

@@ -13,9 +13,9 @@ namespace XEL.GUI
         /// <summary>
         /// Keeps the manager passed in; nothing else is stored.
         /// </summary>
-        public GUIInput(GUIManager _gui)
+        public GUIInput(GUIManager gui)
         {
-            gui = _gui;
+            this.gui = gui;
         }
     }
 }

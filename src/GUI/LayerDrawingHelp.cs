@@ -25,13 +25,12 @@ namespace XEL.GUI
         public static void DrawRepeatingImage(this SpriteBatch sb, Texture2D img, Rectangle dest,
             Rectangle source, Color tint, Bool2 repeat)
         {
-            int x = 0, y = 0, w = 0, h = 0;
-            int xrep = 1, yrep = 1;
+            int x, y, w, h;
 
             // Example: a 100-wide dest with a 32-wide source gives ceil(3.125) = 4 columns, the
             // last only 4 pixels wide. A zero-sized source divides by zero here.
-            xrep = (int)(Math.Ceiling((float)dest.Width / (float)source.Width));
-            yrep = (int)(Math.Ceiling((float)dest.Height / (float)source.Height));
+            int xrep = (int)Math.Ceiling((float)dest.Width / source.Width);
+            int yrep = (int)Math.Ceiling((float)dest.Height / source.Height);
 
             for (int xc = 0; xc < xrep; xc++)
             for (int yc = 0; yc < yrep; yc++)

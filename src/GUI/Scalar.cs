@@ -172,20 +172,20 @@ namespace XEL.GUI
     public static Scalar Parse(string raw)
     {
       Scalar value = Scalar.Zero;
-      string ccl   = string.Empty;
+      string number = string.Empty;
       
       for (int i = 0; i < raw.Length; i++)
       {
         char c = raw[i];
         
         //flow control based on new modifier characters
-        if ((c == '+' || c == '-') && ccl.Length > 0)
+        if ((c == '+' || c == '-') && number.Length > 0)
         {
           try
           {
-            value.Offset = float.Parse(ccl, NumberFormatInfo.InvariantInfo);
-            ccl          = string.Empty;
-            if (c == '-') ccl += c;
+            value.Offset = float.Parse(number, NumberFormatInfo.InvariantInfo);
+            number       = string.Empty;
+            if (c == '-') number += c;
             
             continue;
           }
@@ -195,15 +195,15 @@ namespace XEL.GUI
           }
         }
         
-        if (char.IsDigit(c) || c == '.' || (c == '-' && ccl.Length == 0))
+        if (char.IsDigit(c) || c == '.' || (c == '-' && number.Length == 0))
         {
-          ccl += c;
+          number += c;
           if (i == raw.Length - 1)
           {
             try
             {
-              value.Offset = float.Parse(ccl, NumberFormatInfo.InvariantInfo);
-              ccl          = string.Empty;
+              value.Offset = float.Parse(number, NumberFormatInfo.InvariantInfo);
+              number       = string.Empty;
             }
             catch (Exception e)
             {
@@ -219,8 +219,8 @@ namespace XEL.GUI
         {
           try
           {
-            value.Percent = float.Parse(ccl, NumberFormatInfo.InvariantInfo) / 100;
-            ccl = string.Empty;
+            value.Percent = float.Parse(number, NumberFormatInfo.InvariantInfo) / 100;
+            number = string.Empty;
           }
           catch (Exception e)
           {

@@ -1404,8 +1404,8 @@ namespace XEL.GUI
         {
             if (StyleMeta.IsParent(meta, parentName))
             {
-                StyleRuleMeta tmp = StyleMeta.Get(parentName);
-                if (tmp != null)
+                StyleRuleMeta parentMeta = StyleMeta.Get(parentName);
+                if (parentMeta != null)
                 {
                     // The indexer is used rather than TryGetValue. IsParent has already matched a
                     // name taken from Props, and Props and Rules hold the same keys.
@@ -1414,7 +1414,7 @@ namespace XEL.GUI
                     // swapping in the new value, and writing each level back up. The result is
                     // stored back because SetFieldOrProperty returns the updated owner, which
                     // matters for value types held boxed in the dictionary.
-                    parentValue = chainParentRecurse(meta.Name, setValue, tmp, parentValue);
+                    parentValue = chainParentRecurse(meta.Name, setValue, parentMeta, parentValue);
                     Rules[parentName] = parentValue;
                 }
             }

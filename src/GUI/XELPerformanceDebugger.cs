@@ -173,7 +173,7 @@ namespace XEL.GUI
 
         public static Color GetPerformanceColor(float speed, bool fps)
         {
-            Color color, c1 = new Color(255, 0, 0), c2 = new Color(255, 255, 0), c3 = new Color(0, 255, 0);
+            Color color, red = new Color(255, 0, 0), yellow = new Color(255, 255, 0), green = new Color(0, 255, 0);
             float lr;
             if (!fps)
             {
@@ -184,14 +184,14 @@ namespace XEL.GUI
                     lr = speed / 8;
                     if (lr > 1)
                         lr = 1;
-                    color = Color.Lerp(c3, c2, lr);
+                    color = Color.Lerp(green, yellow, lr);
                 }
                 else
                 {
                     lr = (speed - 8) / 8;
                     if (lr > 1)
                         lr = 1;
-                    color = Color.Lerp(c2, c1, lr);
+                    color = Color.Lerp(yellow, red, lr);
                 }
             }
             else
@@ -204,14 +204,14 @@ namespace XEL.GUI
                     lr = (speed - 30) / 30;
                     if (lr > 1)
                         lr = 1;
-                    color = Color.Lerp(c2, c3, lr);
+                    color = Color.Lerp(yellow, green, lr);
                 }
                 else
                 {
                     lr = speed / 30;
                     if (lr > 1)
                         lr = 1;
-                    color = Color.Lerp(c1, c2, lr);
+                    color = Color.Lerp(red, yellow, lr);
                 }
             }
             return color;

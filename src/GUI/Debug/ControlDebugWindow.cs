@@ -133,12 +133,11 @@ namespace XEL.GUI.Debug
 				activeLbl.Style.Location = Scalar2.Zero;
 				activeLbl.Style.Width = Scalar._100;
 				activeLbl.Style.Height = 70;
-				activeLbl.Style.TextValue = (string)ActiveControl.GetFullSelector().ToString();
+				activeLbl.Style.TextValue = ActiveControl.GetFullSelector().ToString();
 				activeLbl.Style.TextWrap = true;
 
 				pnl.Add(activeLbl);
 				// Tracks the lowest block added so the next block starts at its Bottom.
-				Control last = default(Control);
 
 				Panel activePnl = new Panel() { Group = "debug-matched-styles" };
 
@@ -146,7 +145,7 @@ namespace XEL.GUI.Debug
 				activePnl.Style.Y = activeLbl.Style.Rectangle.Bottom;
 				activePnl.Style.Width = Scalar._100;
 
-				last = pnl.Add(activePnl);
+				Control last = pnl.Add(activePnl);
 
 				// The height comes back from StyleMatchPanel, so it is assigned after the panel's
 				// children are built.
@@ -213,36 +212,36 @@ namespace XEL.GUI.Debug
 				{
 					for (int i = 0; i < ruleOrder.Count; i++)
 					{
-						Label jl = new Label();
+						Label nameLabel = new Label();
 
-						jl.Style.X = 0;
-						jl.Style.Y = panelHeight;
-						jl.Style.Width = Scalar.Pct(0.3f);
-						jl.Style.Height = 30;
-						jl.Style.TextAlign = HorizontalAlign.Right;
-						jl.Text = ruleOrder[i] + ": ";
+						nameLabel.Style.X = 0;
+						nameLabel.Style.Y = panelHeight;
+						nameLabel.Style.Width = Scalar.Pct(0.3f);
+						nameLabel.Style.Height = 30;
+						nameLabel.Style.TextAlign = HorizontalAlign.Right;
+						nameLabel.Text = ruleOrder[i] + ": ";
 
-						pnl.Add(jl);
+						pnl.Add(nameLabel);
 
-						Label jr = new Label();
+						Label valueLabel = new Label();
 
-						jr.Style.X = Scalar.Pct(0.3f);
-						jr.Style.Y = panelHeight;
-						jr.Style.Width = Scalar.Pct(0.7f);
-						jr.Style.Height = 30;
-						jr.Style.TextAlign = HorizontalAlign.Left;
+						valueLabel.Style.X = Scalar.Pct(0.3f);
+						valueLabel.Style.Y = panelHeight;
+						valueLabel.Style.Width = Scalar.Pct(0.7f);
+						valueLabel.Style.Height = 30;
+						valueLabel.Style.TextAlign = HorizontalAlign.Left;
 
 						// Rules are listed in GetRuleOrder order and looked up in GetRules, so
 						// every ordered name must be a key there.
 						object value = ruleMap[ruleOrder[i]];
 
-						jr.Text = value != null ? value.ToString() : "null";
+						valueLabel.Text = value != null ? value.ToString() : "null";
 
-						pnl.Add(jr);
+						pnl.Add(valueLabel);
 
 						// Each rule row adds 30; for example three rules put the closing brace at
 						// 60 + 90.
-						panelHeight += jr.Style.Height;
+						panelHeight += valueLabel.Style.Height;
 					}
 
 					Label endLabel = new Label();
@@ -304,7 +303,7 @@ namespace XEL.GUI.Debug
 						choice.Style.TextWrap = true;
 						// Item height is the wrapped text height at the list's width plus 5, so
 						// long selectors get enough rows.
-						choice.Style.Height = (float)TextLayer.Measure(choice.CascadedStyle.Font.GetSpriteFont(), selector, true, list.DisplayRectangle.Width, 1f).Y + 5;
+						choice.Style.Height = TextLayer.Measure(choice.CascadedStyle.Font.GetSpriteFont(), selector, true, list.DisplayRectangle.Width, 1f).Y + 5;
 					}
 
 					// The first result is selected at once, so the styles panel follows every new
