@@ -221,12 +221,12 @@ namespace XEL.GUI.Controls
       }
 
       // Centres the row: with 150 units of buttons, the left edge is half of (100% − 150).
-      Scalar current_x = (Scalar._100 - totalWidth) / 2f;
+      Scalar currentX = (Scalar._100 - totalWidth) / 2f;
 
       for (int i = 0; i < buttons.Count; i++) {
-        buttons[i].Style.X = current_x;
+        buttons[i].Style.X = currentX;
         buttons[i].Style.Y = (Scalar)10;
-        current_x += buttons[i].Style.Width + (Scalar)10;
+        currentX += buttons[i].Style.Width + (Scalar)10;
       }
     }
 

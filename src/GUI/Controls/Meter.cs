@@ -32,10 +32,7 @@ namespace XEL.GUI.Controls
         }
         public virtual float Range
         {
-            get {
-                float range = MaxValue - MinValue;
-                return range;
-            }
+            get { return MaxValue - MinValue; }
         }
         /// <summary>
         /// Measured from MinValue; with min 100 and max 300, a value of 150 gives 0.25. When

@@ -154,10 +154,9 @@ namespace XEL.GUI.Controls
         public List<Control> Items
         {
             get {
-                var children = new List<Control>(from ctrl in Children
-                                                 where !ctrl.Style.IsFrameChild
-                                                 select ctrl);
-                return children;
+                return new List<Control>(from ctrl in Children
+                                         where !ctrl.Style.IsFrameChild
+                                         select ctrl);
             }
         }
 

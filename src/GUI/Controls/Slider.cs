@@ -154,11 +154,10 @@ namespace XEL.GUI.Controls
         }
         protected void OnTrackClick(Control clicked)
         {
-            float percentX;
             ScalarRectangle dragBox = Grip.Style.DragBox;
             // The mouse X is shifted by half the grip width so the grip's centre jumps to the
             // click point.
-            percentX = SliderX.ValueByGripLocBase(dragBox.Width, Grip.Style.DragBox.X, ((Scalar)Xel.Input.Mouse.Current.X - Grip.RenderStyle.Width / 2f), 0);
+            float percentX = SliderX.ValueByGripLocBase(dragBox.Width, Grip.Style.DragBox.X, ((Scalar)Xel.Input.Mouse.Current.X - Grip.RenderStyle.Width / 2f), 0);
             NormalizedValue = percentX;
             Events.Invoke(EVENT_SLIDER_JUMP, this);
         }
@@ -249,11 +248,10 @@ namespace XEL.GUI.Controls
         }
         protected void OnTrackClick(Control clicked)
         {
-            float percentY;
             ScalarRectangle dragBox = Grip.Style.DragBox;
             // The mouse Y is shifted by half the grip height so the grip's centre jumps to the
             // click point.
-            percentY = SliderY.ValueByGripLocBase(dragBox.Height, Grip.Style.DragBox.Y, ((Scalar)Xel.Input.Mouse.Current.Y - Grip.RenderStyle.Height / 2f), 0f);
+            float percentY = SliderY.ValueByGripLocBase(dragBox.Height, Grip.Style.DragBox.Y, ((Scalar)Xel.Input.Mouse.Current.Y - Grip.RenderStyle.Height / 2f), 0f);
             NormalizedValue = percentY;
             Events.Invoke(EVENT_SLIDER_JUMP, this);
         }

@@ -42,9 +42,9 @@ namespace XEL.GUI.Controls
     {
       // Looks for an existing title bar by its group, so switching it on twice doesn't add a
       // second one.
-      var tb = ControlSelector.Parse("." + TITLE_BAR_GROUP).Get(this);
+      var attachedTitleBar = ControlSelector.Parse("." + TITLE_BAR_GROUP).Get(this);
 
-      if (UseTitleBar && tb == null) {
+      if (UseTitleBar && attachedTitleBar == null) {
         // A title bar switched off earlier is put back, so its title and exit button are kept.
         if (TitleBar != null) base.Add(TitleBar); else AddTitleBar();
         // The container moves down below the title bar and its height becomes 100% minus that
@@ -52,9 +52,9 @@ namespace XEL.GUI.Controls
         Container.Style.Y = TitleBar.CascadedStyle.Height;
         Container.Style.Height = new Scalar(1f, 0f) - Container.Style.Y;
 
-      } else if (!UseTitleBar && tb != null) {
+      } else if (!UseTitleBar && attachedTitleBar != null) {
         // Remove the TitleBar
-        base.Remove(tb);
+        base.Remove(attachedTitleBar);
         // Adjust the container
         Container.Style.Location = 0f;
         Container.Style.Height = new Scalar(1f, 0f);

@@ -27,12 +27,10 @@ namespace XEL.GUI.Layers
             if (Color.Value == null)
                 return;
 
-            Vector2 size, offset;
             // Color.Size is resolved against rect, so a percentage size follows the layer's
             // rectangle.
-            var paintRect = Color.Size;
-            size = paintRect.ToVector2(rect.Width, rect.Height);
-            offset = LayerDrawingHelp.GetAlignment(Color.Position, size, rect);
+            Vector2 size = Color.Size.ToVector2(rect.Width, rect.Height);
+            Vector2 offset = LayerDrawingHelp.GetAlignment(Color.Position, size, rect);
 
             // Offsets and size are truncated to whole pixels, not rounded.
             Xel.Graphics.SpriteBatch.Draw(Xel.Graphics.BlankPixel,

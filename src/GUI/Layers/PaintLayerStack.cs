@@ -35,8 +35,8 @@ namespace XEL.GUI.Layers
 		}
 
 		//Good for copying, or initialising from self-made layer names 
-		public PaintLayerStack(PaintLayerStack tex)
-			: this(tex.Layers)
+		public PaintLayerStack(PaintLayerStack toCopy)
+			: this(toCopy.Layers)
 		{
 		}
 		public PaintLayerStack(params RenderLayer[] layers)

@@ -135,7 +135,6 @@ namespace XEL.GUI.Layers
             if (CurrentBounds.Width < 1 || CurrentBounds.Height < 1)
                 return;
 
-            var gd = Xel.Graphics.Device;
             if (Cache.Texture != null && !Cache.Texture.IsDisposed)
             {
                 // The previous texture is disposed only when it can't be reused: the target is
