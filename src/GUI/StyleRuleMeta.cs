@@ -224,7 +224,6 @@ namespace XEL.GUI
         {
             if (t.IsGenericType)
             {
-                string name = t.Name;
                 int opening = n.IndexOf('<');
                 if (opening > -1)
                 {
@@ -245,8 +244,7 @@ namespace XEL.GUI
                                     generic_args[j] = gt;
                                 else
                                     return null;
-                            Type created = t.MakeGenericType(generic_args);
-                            return created;
+                            return t.MakeGenericType(generic_args);
                         }
 
                     }
